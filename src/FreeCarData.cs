@@ -1,0 +1,39 @@
+using System.Collections.Generic;
+
+public class FreeCarData : ICSVData<FreeCarData>
+{
+    public FreeCarData()
+    {
+        InitData("FreeCarData");
+    }
+    //id_random_weight_1-5 id_random_level_1-5解析
+    public List<int> GetRandomWeightList(int id)
+    {
+        // Reads random_weight_01 to random_weight_05 and drops -1 results, so the list may be
+        // shorter than five or empty.
+        List<int> weight_list = new List<int>();
+        for (int i = 1; i <= 5; i++)
+        {
+            int weight = GetPropertyToInt("random_weight_0" + i, id);
+            if (weight != -1)
+            {
+                weight_list.Add(weight);
+            }
+        }
+        return weight_list;
+    }
+    public List<int> GetRandomLevelList(int id)
+    {
+        // Runs the same scan over random_level_01 to random_level_05.
+        List<int> weight_list = new List<int>();
+        for (int i = 1; i <= 5; i++)
+        {
+            int weight = GetPropertyToInt("random_level_0" + i, id);
+            if (weight != -1)
+            {
+                weight_list.Add(weight);
+            }
+        }
+        return weight_list;
+    }
+}

@@ -54,7 +54,7 @@ public class AutoShowPanel : MonoSingletonBase<AutoShowPanel>
     bool CheckSignInPanel()
     {
         var lastSignTS = SingletonBase<PlayerData>.Instance.GetPlayerInfo().lastDailySignTS;
-        var res = Util.IsSameDay(DateTime.Now, Util.TimeStamp2DateTime(lastSignTS));
+        var res = Util.IsSameDay(DateTime.Now, TimeTool.TimestampToDateTime(lastSignTS+""));
         if (!res)
         {
             showPanelActionList.Add(() => {
@@ -75,7 +75,7 @@ public class AutoShowPanel : MonoSingletonBase<AutoShowPanel>
 
         // Seconds since OfflineTS, where 0 means no record. At least 120 seconds are needed. The
         // value is captured when queued, not when shown.
-        var offlineTime = (int)(Util.DateTime2TimeStamp(DateTime.Now) - SingletonBase<PlayerData>.Instance.OfflineTS);
+        var offlineTime = (int)(TimeTool.DateTimeToTimestamp(DateTime.Now) - SingletonBase<PlayerData>.Instance.OfflineTS);
         if (offlineTime >= 120)
         {
             showPanelActionList.Add(() => {

@@ -41,7 +41,7 @@ public class FreeCarLevelUpPanel : BasePanel
 
         // The upgrade timestamp is recorded when the offer is filled in, even if the player closes
         // it without watching.
-        PlayerData.Instance.LastFreeCarUpgradeTS = Util.DateTime2TimeStamp(DateTime.Now);
+        PlayerData.Instance.LastFreeCarUpgradeTS = TimeTool.DateTimeToTimestamp(DateTime.Now);
     }
 
     public override void Show()

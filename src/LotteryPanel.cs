@@ -306,11 +306,11 @@ public class LotteryPanel:BasePanel
         if (SingletonBase<PlayerData>.Instance.LotteryRecoverTS == 0)
         {
             lastRecoverTime = DateTime.Now;
-            SingletonBase<PlayerData>.Instance.LotteryRecoverTS = Util.DateTime2TimeStamp(DateTime.Now);
+            SingletonBase<PlayerData>.Instance.LotteryRecoverTS = TimeTool.DateTimeToTimestamp(DateTime.Now);
         }
         else
         {
-            lastRecoverTime = Util.TimeStamp2DateTime(SingletonBase<PlayerData>.Instance.LotteryRecoverTS);
+            lastRecoverTime = TimeTool.TimestampToDateTime(SingletonBase<PlayerData>.Instance.LotteryRecoverTS+"");
         }
         TimeSpan dValue = DateTime.Now - lastRecoverTime;
         int diffSecond = (int)dValue.TotalSeconds;

@@ -18,7 +18,7 @@ public class RankItem : MonoBehaviour
     {
         rankTxt.text = rank.ToString();
 
-        if(GameController.Instance.NPCAndPlayerRankList[rank-1].PlayerTypeEnum == PlayerTypeEnum.Player)
+        if(GameController.Instance.NPCAndPlayerRankList[rank-1].PlayerTypeEnum == GameController.EnumPlayerType.Player)
         {
             orangeBG.SetActive(true);
 

@@ -338,7 +338,7 @@ public class SeatPanel : EventTrigger
     void JudgeDropFreeCar()
     {
         // Integer division happens before rounding, so a gap of 95 gives 4 boxes.
-        int getCarNumber = Mathf.RoundToInt((float)((int)(Util.DateTime2TimeStamp(DateTime.Now) - SingletonBase<PlayerData>.Instance.OfflineTS) / 20));
+        int getCarNumber = Mathf.RoundToInt((float)((int)(TimeTool.DateTimeToTimestamp(DateTime.Now) - SingletonBase<PlayerData>.Instance.OfflineTS) / 20));
         DropFreeCar(getCarNumber, CarBoxType.Free);
     }
 
@@ -511,7 +511,7 @@ public class SeatPanel : EventTrigger
         if (SingletonBase<PlayerData>.Instance.MaxCarId >= 7)
         {
             long lastFreeCarUpgradeTS = SingletonBase<PlayerData>.Instance.LastFreeCarUpgradeTS;
-            float offTs = Util.DateTime2TimeStamp(DateTime.Now) - lastFreeCarUpgradeTS;
+            float offTs = TimeTool.DateTimeToTimestamp(DateTime.Now) - lastFreeCarUpgradeTS;
             if (lastFreeCarUpgradeTS <= 0 || offTs >= 180f)
             {
                 int unLockCarId = SingletonBase<CarData>.Instance.GetUnLockBuyGoldLevel(SingletonBase<PlayerData>.Instance.MaxCarId);

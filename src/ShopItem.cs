@@ -109,7 +109,7 @@ public class ShopItem : MonoBehaviour
     void VideoTimeChange()
     {
         // Time since the last free-car ad, in the units of Util.DateTime2TimeStamp.
-        long day = Util.DateTime2TimeStamp(DateTime.Now) - PlayerData.Instance.VideoFreeCarGetTS;
+        long day = TimeTool.DateTimeToTimestamp(DateTime.Now) - PlayerData.Instance.VideoFreeCarGetTS;
         // During the 180-unit cooldown, the bonus car can only be bought with coins, and the main
         // panel is given the time remaining.
         if (day < 180)
@@ -220,7 +220,7 @@ public class ShopItem : MonoBehaviour
         }
         AdManager.Instance.PlayerAD(AdType.ShopGetCar, VideoCallBack);
         // The cooldown timestamp is set when the ad is requested, before its result is known.
-        PlayerData.Instance.VideoFreeCarGetTS = Util.DateTime2TimeStamp(DateTime.Now);
+        PlayerData.Instance.VideoFreeCarGetTS = TimeTool.DateTimeToTimestamp(DateTime.Now);
         VideoTimeChange();
     }
     /// <summary>

@@ -64,7 +64,7 @@ public class SignInItem : MonoBehaviour
         var playerInfo = SingletonBase<PlayerData>.Instance.GetPlayerInfo();
         playerInfo.dailySignIndex++;
         // This timestamp is what SignInPanel reads to decide that today is already signed.
-        playerInfo.lastDailySignTS = Util.Tick2TimeStamp(DateTime.Now.Ticks);
+        playerInfo.lastDailySignTS = TimeTool.DateTimeToTimestamp(DateTime.Now);
 
         var propId = SingletonBase<DailySignData>.Instance.GetAwardPropID(itemId);
         var propCount = 0;

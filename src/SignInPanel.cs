@@ -44,7 +44,7 @@ public class SignInPanel : BasePanel
     private void CheckHasSign()
     {
         var lastSignTS = SingletonBase<PlayerData>.Instance.GetPlayerInfo().lastDailySignTS;
-        hasSign = Util.IsSameDay(DateTime.Now, Util.TimeStamp2DateTime(lastSignTS));
+        hasSign = Util.IsSameDay(DateTime.Now, TimeTool.TimestampToDateTime(lastSignTS+""));
 
         if (!hasSign)
         {

@@ -32,10 +32,10 @@ public class TicketPanel : BasePanel
     public void CheckAndResetTicket()
     {
         var playerInfo = SingletonBase<PlayerData>.Instance.GetPlayerInfo();
-        if (!Util.IsSameDay(System.DateTime.Now, Util.TimeStamp2DateTime(playerInfo.lastRefreshTicketTS)))
+        if (!Util.IsSameDay(System.DateTime.Now, TimeTool.TimestampToDateTime(playerInfo.lastRefreshTicketTS+"")))
         {
             SingletonBase<PlayerData>.Instance.TicketCount = 3;
-            playerInfo.lastRefreshTicketTS = Util.DateTime2TimeStamp(System.DateTime.Now);
+            playerInfo.lastRefreshTicketTS = TimeTool.DateTimeToTimestamp(System.DateTime.Now);
         }
     }
 

@@ -1,0 +1,39 @@
+// Stand-in for UnityEngine.EventSystems: drag handler interfaces, EventTrigger and PointerEventData; the host raises the drags (Unity is not on this machine).
+namespace UnityEngine.EventSystems
+{
+    public interface IBeginDragHandler
+    {
+        void OnBeginDrag(PointerEventData eventData);
+    }
+
+    public interface IDragHandler
+    {
+        void OnDrag(PointerEventData eventData);
+    }
+
+    public interface IEndDragHandler
+    {
+        void OnEndDrag(PointerEventData eventData);
+    }
+
+    /// <summary>A pointer event; position in screen pixels.</summary>
+    public class PointerEventData
+    {
+        public Vector2 position { get; set; }
+    }
+
+    public class EventTrigger : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDragHandler
+    {
+        public virtual void OnBeginDrag(PointerEventData eventData)
+        {
+        }
+
+        public virtual void OnDrag(PointerEventData eventData)
+        {
+        }
+
+        public virtual void OnEndDrag(PointerEventData eventData)
+        {
+        }
+    }
+}

@@ -117,7 +117,12 @@ public static class Program
         string[] parts = spec.Split('#');
         int n = parts.Length > 1 ? int.Parse(parts[1]) : 1;
         Type type = typeof(GameManager).Assembly.GetType(parts[0]) ?? typeof(Engine).Assembly.GetTypes().First(t => t.Name == parts[0]);
-        return (Component)UnityEngine.Object.FindObjectsOfType(type)[n - 1];
+        UnityEngine.Object[] found = UnityEngine.Object.FindObjectsOfType(type);
+        if (found.Length < n)
+        {
+            throw new InvalidOperationException("no active " + spec);
+        }
+        return (Component)found[n - 1];
     }
 
     static void Show()
@@ -138,6 +143,10 @@ public static class Program
                 {
                     Console.WriteLine("  " + text.name + ": " + text.text);
                 }
+            }
+            foreach (UnityEngine.UI.InputField input in panel.GetComponentsInChildren<UnityEngine.UI.InputField>())
+            {
+                Console.WriteLine("  " + input.name + ": " + input.text);
             }
         }
     }

@@ -231,6 +231,7 @@ public class ShopItem : MonoBehaviour
         if (result)
         {
             SeatPanel.Instance.ShopBuyCar(index);
+            SetCoinCount();
             CollectInfoEvent.SendEvent(CollectEventType.BuyCar,"购买方式", BuyType.Video.ToString(),"CarId",index.ToString());
             CollectInfoEvent.SendEvent(CollectEventType.AD_GetFreeCar);
         }

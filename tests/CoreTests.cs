@@ -1,3 +1,4 @@
+using System.IO;
 using Xunit;
 
 /// <summary>The game's own base classes: tables, the save, the panel stack.</summary>
@@ -27,6 +28,18 @@ public class CoreTests
             PlayerData.Instance.SaveData();
         });
         TestGame.Run(() => Assert.Equal(12345m, PlayerData.Instance.Coin));
+    }
+
+    [Fact]
+    public void TheGameStartsOnMainPanelWithTheSavedCoins()
+    {
+        TestGame.Run(() =>
+        {
+            string dir = TestGame.NewSave();
+            File.WriteAllText(Path.Combine(dir, "PlayerData.json"), "{\"playerInfo\":{\"coin\":777}}");
+            TestGame.Start();
+            Assert.Equal("777", TestGame.Active<MainPanel>().coinText.text);
+        });
     }
 
     [Fact]

@@ -1,0 +1,178 @@
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>The shop, level-up, boosts and the currency panels, clicked as their Buttons would.</summary>
+public class ShopTests
+{
+    /// <summary>Starts on a save with these playerInfo fields, the guide finished, signed in today, away for `away` seconds.</summary>
+    static void StartWith(string playerInfo, long away = 0)
+    {
+        string dir = TestGame.NewSave();
+        long now = TimeTool.DateTimeToTimestamp(DateTime.Now);
+        File.WriteAllText(Path.Combine(dir, "PlayerData.json"), "{\"playerInfo\":{" + playerInfo + ",\"offlineTS\":" + (now - away) +
+            ",\"lastDailySignTS\":" + now + "},\"guideInfo\":{\"isFinishGuide\":true}}");
+        TestGame.Start();
+    }
+
+    static ShopItem Car(string number)
+    {
+        return UnityEngine.Object.FindObjectsOfType<ShopItem>().First(i => i.numberText.text == number);
+    }
+
+    static CardItem Card(string title)
+    {
+        return UnityEngine.Object.FindObjectsOfType<CardItem>().First(i => i.titleText.text == title);
+    }
+
+    [Fact]
+    public void ShopBuysCarsByCoinsJewelsAndVideoAndCardsRaiseEarningsAndDiscount()
+    {
+        TestGame.Run(() =>
+        {
+            // maxCarId 6: cars 1..3 for coins, 4..5 for jewels, car 2 the video car
+            StartWith("\"coin\":30000,\"jewel\":20,\"playerLevel\":9,\"maxCarId\":6");
+            TestGame.Active<MainPanel>().ShopOnClick();
+            Car("3").BuyOnClick();
+            Car("3").BuyOnClick();
+            Assert.Equal(30000m - 242m - 242m * 1.12m, PlayerData.Instance.Coin);
+            Car("5").BuyOnClick();
+            Assert.Equal(3, PlayerData.Instance.Jewel);
+            Car("2").VideoOnClick();
+            TestGame.Wait(0.1f);
+            Assert.Equal(Util.Format(110m * 1.12m), Car("2").countText.text);
+            Assert.Equal(new[] { 1, 2, 1 }, new[] { 2, 3, 5 }.Select(id => PlayerData.Instance.SeatList.Count(s => s.carId == id)));
+
+            TestGame.Active<ShopPanel>().PropOnClick();
+            Card("赚钱卡 Lv.1").BuyOnClick();
+            Card("省钱卡 Lv.1").BuyOnClick();
+            Assert.Equal(0.2f, PlayerData.Instance.ShopEarnCoinPercent);
+            Assert.Equal(0.05f, PlayerData.Instance.BuyCarDiscount);
+            Assert.Equal(2, PlayerData.Instance.BuffCard);
+            TestGame.Active<ShopPanel>().CarOnClick();
+            Assert.Equal(Util.Format(242m * 1.12m * 1.12m * 0.95m), Car("3").countText.text);
+        });
+    }
+
+    [Fact]
+    public void ShortOfCoinsOrJewelsTheShopGivesTheTipAndChargesNothing()
+    {
+        TestGame.Run(() =>
+        {
+            StartWith("\"coin\":100,\"jewel\":2,\"playerLevel\":9,\"maxCarId\":6");
+            TestGame.Active<MainPanel>().ShopOnClick();
+            Car("3").BuyOnClick();
+            Assert.Equal("金币不足", TipsPanel.Instance.tipsTxt.text);
+            TestGame.Wait(2.1f);
+            Car("5").BuyOnClick();
+            Assert.Equal("钻石不足", TipsPanel.Instance.tipsTxt.text);
+            TestGame.Wait(2.1f);
+            TestGame.Active<ShopPanel>().PropOnClick();
+            Card("赚钱卡 Lv.1").BuyOnClick();
+            Assert.Equal("金币不足", TipsPanel.Instance.tipsTxt.text);
+            Assert.Equal((100m, 2, 1), (PlayerData.Instance.Coin, PlayerData.Instance.Jewel, PlayerData.Instance.BuffCard));
+            Assert.DoesNotContain(PlayerData.Instance.SeatList, s => s.carId > 0);
+        });
+    }
+
+    [Fact]
+    public void ReachingTheLevelUpExpGivesTheLevelRewardAndASeat()
+    {
+        TestGame.Run(() =>
+        {
+            StartWith("\"coin\":0");
+            PlayerData.Instance.Exp += 30;
+            TestGame.Active<LevelUpgradePanel>().GetOnClick();
+            Assert.Equal((2, 850m, 3), (PlayerData.Instance.PlayerLevel, PlayerData.Instance.Coin, PlayerData.Instance.Jewel));
+            Assert.Equal(5, SeatPanel.Instance.GetComponentsInChildren<SeatItem>().Length);
+            // the video doubles level 3's 1440 coins and 4 jewels
+            PlayerData.Instance.Exp += 80;
+            TestGame.Active<LevelUpgradePanel>().VideoOnClick();
+            TestGame.Wait(0.1f);
+            Assert.Null(TestGame.Active<LevelUpgradePanel>());
+            Assert.Equal((3, 850m + 2880m, 11), (PlayerData.Instance.PlayerLevel, PlayerData.Instance.Coin, PlayerData.Instance.Jewel));
+        });
+    }
+
+    [Fact]
+    public void TheSpeedBoostBoughtByJewelsAndVideoCountsDownOnTheMainScreenAndEnds()
+    {
+        TestGame.Run(() =>
+        {
+            StartWith("\"jewel\":5");
+            TestGame.Active<MainPanel>().EarnCoinSpeedOnClick();
+            TestGame.Active<EarnCoinSpeedPanel>().JewelOnClick();
+            TestGame.Active<EarnCoinSpeedPanel>().VideoOnClick();
+            TestGame.Wait(0.1f);
+            Assert.Equal((2, 1f), (PlayerData.Instance.Jewel, PlayerData.Instance.EarnCoinSpeed));
+            TestGame.Active<EarnCoinSpeedPanel>().CloseOnClick();
+            TestGame.Wait(100.5f);
+            Assert.Equal("03:20", TestGame.Active<MainPanel>().earnCoinSpeedText.text);
+            TestGame.Wait(201);
+            Assert.Equal((0f, "00:00"), (PlayerData.Instance.EarnCoinSpeed, TestGame.Active<MainPanel>().earnCoinSpeedText.text));
+        });
+    }
+
+    [Fact]
+    public void TheFlyBoxGivesItsBonusForJewels()
+    {
+        TestGame.Run(() =>
+        {
+            // four cars fill the four seats, so car boxes stay in CarBoxNum
+            StartWith("\"jewel\":5,\"seatList\":[{\"carId\":1},{\"carId\":1},{\"carId\":1},{\"carId\":1}]");
+            TestGame.Active<MainPanel>().FlyBoxOnClick();
+            bool percent = TestGame.Active<FlyBoxPanel>().rewardText.text == LanguageData.Instance.GetText(FreeBonusData.Instance.GetDesc(0));
+            TestGame.Active<FlyBoxPanel>().JewelOnClick();
+            Assert.Equal(2, PlayerData.Instance.Jewel);
+            Assert.Equal(percent ? (4f, 0) : (0f, 4), (PlayerData.Instance.TurnEarnCoinPercent, PlayerData.Instance.CarBoxNum));
+            TestGame.Wait(0.1f);
+            Assert.Null(TestGame.Active<FlyBoxPanel>());
+        });
+    }
+
+    [Fact]
+    public void JewelsBuyCoinsWorthTheHoursOfIncome()
+    {
+        TestGame.Run(() =>
+        {
+            // two cars of id 1 earn 2 coins a second
+            StartWith("\"jewel\":15,\"seatList\":[{\"carId\":1},{\"carId\":1}]");
+            TestGame.Active<MainPanel>().BuyCoinOnClick();
+            decimal coin = PlayerData.Instance.Coin;
+            UnityEngine.Object.FindObjectsOfType<ExchangeCoinItem>().First(i => i.jewelCost.text == "10").ExchangeOnClick();
+            Assert.Equal((5, coin + 2 * 3600), (PlayerData.Instance.Jewel, PlayerData.Instance.Coin));
+        });
+    }
+
+    [Fact]
+    public void AJewelPackIsAddedOnlyWhenTheStoreAnswersSuccess()
+    {
+        TestGame.Run(() =>
+        {
+            StartWith("\"jewel\":0");
+            TestGame.Active<MainPanel>().JewelOnClick();
+            JewelItem pack = UnityEngine.Object.FindObjectsOfType<JewelItem>().First(i => i.countText.text == "x60");
+            pack.BuyOnClick();
+            Assert.Equal(0, PlayerData.Instance.Jewel);
+            PayBuild.PayBuildPayManage.Instance.AnswerForTests("Success");
+            pack.BuyOnClick();
+            Assert.Equal(60, PlayerData.Instance.Jewel);
+        });
+    }
+
+    [Fact]
+    public void AfterTwoHoursAwayTheOfflinePanelGivesTheTieredCoins()
+    {
+        TestGame.Run(() =>
+        {
+            // 2 coins a second; 120 minutes away: 60 at x1 and 60 at x0.6 = 96 minutes of 120 coins
+            StartWith("\"seatList\":[{\"carId\":1},{\"carId\":1}]", 7200);
+            TestGame.Wait(0.1f);
+            decimal coin = PlayerData.Instance.Coin;
+            TestGame.Active<OfflinePanel>().CloseOnClick();
+            Assert.Equal(coin + 11520, PlayerData.Instance.Coin);
+        });
+    }
+}

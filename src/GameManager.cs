@@ -44,6 +44,8 @@ public class GameManager : MonoBehaviour
 
         //对手：AIManager 的每个子物体是一个跟随者，其第一个子物体是 AIController
         AIManager aiManager = Make<AIManager>(null);
+        //赛道在比赛开始时才交给 AIManager，子物体只留对手
+        Destroy(aiManager.splineComputer.gameObject);
         for (int i = 0; i < RivalCount; i++)
         {
             SplineFollower follower = new GameObject("AI" + (i + 1)).AddComponent<SplineFollower>();
@@ -67,6 +69,17 @@ public class GameManager : MonoBehaviour
             missionInfo.countList.Add(0);
             missionInfo.finishStateList.Add(false);
         }
+        //每日任务（task_type 1）每天重新开始
+        if (!Util.IsSameDay(DateTime.Now, TimeTool.TimestampToDateTime(missionInfo.lastRefreshMissonTS + "")))
+        {
+            missionInfo.lastRefreshMissonTS = TimeTool.DateTimeToTimestamp(DateTime.Now);
+            foreach (int id in MissionData.Instance.GetIdListByTaskType(1))
+            {
+                missionInfo.countList[id - 1] = 0;
+                missionInfo.finishStateList[id - 1] = false;
+            }
+        }
+        EventManager.Add<int>("GetNewCar", PlayerData.Instance.AddMissionCount);
 
         ResourcesManager.Instance.Init();
         AudioManager.Instance.Init();

@@ -21,18 +21,14 @@ public abstract class IJsonData<T> : SingletonBase<T> where T : IJsonData<T>, ne
         {
             return "{}";
         }
-        string json = File.ReadAllText(filePath);
-        return json.Trim() == "" ? "{}" : json;
+        return File.ReadAllText(filePath);
     }
 
     /// <summary>
-    /// 写回 InitData 的文件。先写临时文件再替换，中途退出不会留下半个存档。
+    /// 写回 InitData 的文件。
     /// </summary>
     protected void SaveData(string json)
     {
-        Directory.CreateDirectory(Path.GetDirectoryName(filePath));
-        string tempPath = filePath + ".tmp";
-        File.WriteAllText(tempPath, json);
-        File.Move(tempPath, filePath, true);
+        File.WriteAllText(filePath, json);
     }
 }

@@ -110,11 +110,11 @@ public class MissionItem : MonoBehaviour
         jewelTransform.gameObject.SetActive(!isCoin);
         if (isCoin)
         {
-            this.coinTransform.GetComponentInChildren<TextMeshProUGUI>().text = awardCount;
+            this.coinTransform.GetComponentInChildren<TextMeshProUGUI>(true).text = awardCount;
         }
         else
         {
-            this.jewelTransform.GetComponentInChildren<TextMeshProUGUI>().text = awardCount;
+            this.jewelTransform.GetComponentInChildren<TextMeshProUGUI>(true).text = awardCount;
         }
     }
 

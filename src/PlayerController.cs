@@ -278,6 +278,7 @@ public class PlayerController : MonoBehaviour
             transform.localEulerAngles = Vector3.zero;
             fallingSpeed = initialFallingSpeed;
             controlMode = ControlMode.Road;
+            transform.GetComponent<BoxCollider>().enabled = false;
         }
     }
 

@@ -219,6 +219,22 @@ public class PlayerData : IJsonData<PlayerData>
         playerData.missionInfo.finishStateList[missionId - 1] = state;
     }
 
+    /// <summary>
+    /// 获得新车（GetNewCar）：完成条件是这一等级赛车的每个任务进度加一，并刷新其任务条。
+    /// </summary>
+    public void AddMissionCount(int carId)
+    {
+        MissionData missionData = SingletonBase<MissionData>.Instance;
+        foreach (int id in missionData.GetIdListByTaskSubType(missionData.GetSubTypeByCarId(carId)))
+        {
+            if (missionData.Get_complete_condition(id)[0] == carId)
+            {
+                playerData.missionInfo.countList[id - 1]++;
+                EventManager.Trigger("MissionCheck" + id);
+            }
+        }
+    }
+
     public int GetBuyCount(int index)
     {
         // The shop list gets 50 zero counts only when it is empty on read. index is 1-based, so 1

@@ -80,9 +80,8 @@ public class SettingPanel : BasePanel
     public void SoundToggleChange(bool isOn)
     {
         SettingDataParam settingDataParam = SettingData.Instance.settingData;
-        // The parameter is overwritten with the toggle's own state, so the value passed in is
-        // ignored.
-        isOn = soundToggle.isOn;
+        // The toggle takes the value passed in (in Unity its own new state, so nothing changes).
+        soundToggle.isOn = isOn;
         if (isOn)
         {
             settingDataParam.musicVol = 1;

@@ -308,8 +308,8 @@ namespace Dreamteck.Splines
     public class TubeGenerator : MeshGenerator
     {
         public int integrity = 12;
-        // The tube's radius.
-        public float size = 6f;
+        // The tube's radius (Dreamteck's default 1: a rider who flies off can miss the road).
+        public float size = 1f;
 
         private void Awake()
         {

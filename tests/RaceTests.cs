@@ -1,0 +1,180 @@
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+/// <summary>Races: the level race, its guide, win, fall and revive, distance mode, car choice.</summary>
+public class RaceTests
+{
+    /// <summary>Starts on a save with these playerInfo fields and the tutorial done.</summary>
+    static void StartWith(string playerInfo, bool playGuideSeen = true)
+    {
+        string dir = TestGame.NewSave();
+        File.WriteAllText(Path.Combine(dir, "PlayerData.json"), "{\"playerInfo\":{" + playerInfo
+            + "},\"guideInfo\":{\"isFinishGuide\":true,\"isFinishShowPlayGameGuide\":" + (playGuideSeen ? "true" : "false") + "}}");
+        TestGame.Start();
+    }
+
+    static double PlayerPercent()
+    {
+        return PlayerController.Instance.playerFollower.result.percent;
+    }
+
+    static void Hold(float x)
+    {
+        Input.mousePosition = new Vector3(x, 960, 0);
+        Input.SetMouseButton(0, true);
+        Engine.Step(TestGame.Frame);
+    }
+
+    /// <summary>Tilts past the fly-off angle, then turns the glider away from the road and waits for the fall.</summary>
+    static void FallOff()
+    {
+        Hold(540);
+        Hold(1080);
+        Input.SetMouseButton(0, false);
+        TestGame.Wait(0.2f);
+        Hold(540);
+        Hold(1080);
+        Input.SetMouseButton(0, false);
+        for (int i = 0; i < 900 && !PlayerController.Instance.isFinish; i++)
+        {
+            Engine.Step(TestGame.Frame);
+        }
+        Engine.Step(TestGame.Frame);
+    }
+
+    /// <summary>The game's own F key puts the player at 95% of the road.</summary>
+    static void SkipToEnd()
+    {
+        Input.SetKey(KeyCode.F, true);
+        Engine.Step(TestGame.Frame);
+        Input.SetKey(KeyCode.F, false);
+    }
+
+    [Fact]
+    public void LevelRaceCountsDownThenAllRunTheRoadWithRankAndProps()
+    {
+        TestGame.Run(() =>
+        {
+            StartWith("");
+            TestGame.Active<MainPanel>().LevelOnClick();
+            TestGame.Wait(1);
+            Assert.Equal(2, Object.FindObjectsOfType<Stone>().Length);
+            Assert.Equal(0.005, PlayerPercent(), 3);
+            TestGame.Wait(25);
+            Assert.True(PlayerPercent() > 0.4);
+            Assert.All(AIManager.Instance.aIControllers, ai => Assert.True(ai.follower.result.percent > 0.3));
+            Assert.Contains(">" + GameController.Instance.playerRank + "<", TestGame.Active<GamePanel>().rankText.text);
+            Assert.True(Object.FindObjectsOfType<Stone>().Length < 2);
+            Assert.NotEmpty(Object.FindObjectsOfType<SpeedUp>());
+        });
+    }
+
+    [Fact]
+    public void FirstRaceShowsThePlayGuideBeforeItStarts()
+    {
+        TestGame.Run(() =>
+        {
+            StartWith("", false);
+            TestGame.Active<MainPanel>().LevelOnClick();
+            TestGame.Wait(3);
+            Assert.Equal(0.005, PlayerPercent(), 3);
+            TestGame.Active<GamePlayGuidePanel>().StartGameOnClick();
+            TestGame.Wait(3);
+            Assert.Null(TestGame.Active<GamePlayGuidePanel>());
+            Assert.True(PlayerPercent() > 0.01);
+        });
+    }
+
+    [Fact]
+    public void CrossingTheFinishLineWinsPaysTheVideoRewardAndTheNextRaceWaitsForItsCountdown()
+    {
+        TestGame.Run(() =>
+        {
+            StartWith("");
+            TestGame.Active<MainPanel>().LevelOnClick();
+            TestGame.Wait(2);
+            SkipToEnd();
+            TestGame.Wait(8);
+            Assert.Equal(1, GameController.Instance.playerRank);
+            Assert.Equal(2, PlayerData.Instance.GameLevel);
+            TestGame.Active<WinPanel>().AdOnClick();
+            TestGame.Wait(2);
+            Assert.Equal(3, PlayerData.Instance.Jewel);
+            Assert.NotNull(TestGame.Active<MainPanel>());
+            Assert.Null(TestGame.Active<WinPanel>());
+            TestGame.Active<MainPanel>().LevelOnClick();
+            TestGame.Wait(1);
+            Assert.Equal(0.005, PlayerPercent(), 3);
+        });
+    }
+
+    [Fact]
+    public void FallingOffOffersOneReviveThenLoses()
+    {
+        TestGame.Run(() =>
+        {
+            StartWith("");
+            TestGame.Active<MainPanel>().LevelOnClick();
+            TestGame.Wait(2);
+            FallOff();
+            TestGame.Active<RebornPanel>().RebornAdOnClick();
+            TestGame.Wait(1);
+            Assert.Null(TestGame.Active<RebornPanel>());
+            Assert.Same(PlayerController.Instance.rotationCenter, PlayerController.Instance.transform.parent);
+            double revivedAt = PlayerPercent();
+            TestGame.Wait(1);
+            Assert.True(PlayerPercent() > revivedAt);
+            FallOff();
+            Assert.Null(TestGame.Active<RebornPanel>());
+            TestGame.Active<LosePanel>().HomeOnclick();
+            TestGame.Wait(1);
+            Assert.NotNull(TestGame.Active<MainPanel>());
+            Assert.Equal(1, PlayerData.Instance.GameLevel);
+        });
+    }
+
+    [Fact]
+    public void DistanceModeWithoutTicketsRefillsByVideoAndRaces()
+    {
+        TestGame.Run(() =>
+        {
+            StartWith("\"gameLevel\":31,\"ticketCount\":0,\"lastRefreshTicketTS\":" + TimeTool.DateTimeToTimestamp(System.DateTime.Now));
+            TestGame.Active<MainPanel>().DistanceGameOnClick();
+            TestGame.Active<TicketPanel>().AdOnClick();
+            TestGame.Wait(3);
+            Assert.Null(TestGame.Active<TicketPanel>());
+            Assert.Equal(0, PlayerData.Instance.TicketCount);
+            Assert.True(PlayerPercent() > 0.01);
+        });
+    }
+
+    [Fact]
+    public void DistanceModeIsLockedUpToLevel30AndTicketsComeBackEachDay()
+    {
+        TestGame.Run(() =>
+        {
+            StartWith("\"gameLevel\":30,\"ticketCount\":0,\"lastRefreshTicketTS\":0");
+            Assert.Equal(3, PlayerData.Instance.TicketCount);
+            TestGame.Active<MainPanel>().DistanceGameOnClick();
+            Assert.Equal("完成30关解锁", TipsPanel.Instance.tipsTxt.text);
+            Assert.Null(TestGame.Active<GamePanel>());
+            Assert.Equal(3, PlayerData.Instance.TicketCount);
+        });
+    }
+
+    [Fact]
+    public void TheCarChosenInCarSelectPanelRaces()
+    {
+        TestGame.Run(() =>
+        {
+            StartWith("\"maxCarId\":3,\"gameCarId\":1");
+            ShowCarPanel.Instance.OnClick();
+            TestGame.Active<CarSelectPanel>().SelectCarOnClick();
+            Assert.Equal(3, PlayerData.Instance.CurGameCarId);
+            TestGame.Active<CarSelectPanel>().CloseClick();
+            TestGame.Active<MainPanel>().LevelOnClick();
+            Assert.Equal("Car03", PlayerController.Instance.GetComponentInChildren<AnimatorManager>().name);
+        });
+    }
+}

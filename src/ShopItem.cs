@@ -108,7 +108,7 @@ public class ShopItem : MonoBehaviour
 
     void VideoTimeChange()
     {
-        // Time since the last free-car ad, in the units of Util.DateTime2TimeStamp.
+        // Time since the last free-car ad, in the units of TimeTool.DateTimeToTimestamp.
         long day = TimeTool.DateTimeToTimestamp(DateTime.Now) - PlayerData.Instance.VideoFreeCarGetTS;
         // During the 180-unit cooldown, the bonus car can only be bought with coins, and the main
         // panel is given the time remaining.

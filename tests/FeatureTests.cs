@@ -1,7 +1,5 @@
 using System;
-using System.IO;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using Xunit;
 
 /// <summary>Lottery, sign-in, missions, settings with the exchange code, and the tutorial.</summary>
@@ -13,20 +11,15 @@ public class FeatureTests
     /// <summary>Starts on a save: these playerInfo fields (away for no time), these other parts (guide done unless given).</summary>
     static PlayerData StartWith(string info, string more = Done)
     {
-        File.WriteAllText(Path.Combine(TestGame.NewSave(), "PlayerData.json"),
-            "{\"playerInfo\":{\"offlineTS\":" + Now + info + "}" + more + "}");
-        TestGame.Start();
+        TestGame.StartFrom("{\"playerInfo\":{\"offlineTS\":" + Now + info + "}" + more + "}");
         return PlayerData.Instance;
     }
 
     /// <summary>Drags seat 0 onto seat 1 (level 1 layout) as the host's drag does.</summary>
     static void MergeFirstTwo()
     {
-        SeatPanel panel = SeatPanel.Instance;
-        float y = 960 + panel.transform.localPosition.y + 160;
-        panel.OnBeginDrag(new PointerEventData { position = new Vector2(240, y) });
-        panel.OnDrag(new PointerEventData { position = new Vector2(540, y) });
-        panel.OnEndDrag(new PointerEventData { position = new Vector2(540, y) });
+        float y = 960 + SeatPanel.Instance.transform.localPosition.y + 160;
+        TestGame.Drag(new Vector2(240, y), new Vector2(540, y));
     }
 
     [Fact]

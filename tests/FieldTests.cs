@@ -1,8 +1,6 @@
 using System;
-using System.IO;
 using System.Linq;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using Xunit;
 
 /// <summary>The merge field of the main screen: buy, merge, move, sell, earn, boxes, name, tips.</summary>
@@ -11,23 +9,17 @@ public class FieldTests
     /// <summary>Starts on a save with these playerInfo fields, away for no time (no boxes at start), guide done.</summary>
     static PlayerData StartWith(string info)
     {
-        string dir = TestGame.NewSave();
         long now = TimeTool.DateTimeToTimestamp(DateTime.Now);
-        File.WriteAllText(Path.Combine(dir, "PlayerData.json"),
-            "{\"playerInfo\":{\"offlineTS\":" + now + info + "},\"guideInfo\":{\"isFinishGuide\":true}}");
-        TestGame.Start();
+        TestGame.StartFrom("{\"playerInfo\":{\"offlineTS\":" + now + info + "},\"guideInfo\":{\"isFinishGuide\":true}}");
         return PlayerData.Instance;
     }
 
     /// <summary>Drags on the field as the host does, from seat to seat (-1 = the trash), in screen points.</summary>
     static void Drag(int from, int to)
     {
-        SeatPanel panel = SeatPanel.Instance;
         Func<int, Vector2> point = i => (i < 0 ? PositionData.Instance.GetTrashPosition() : PositionData.Instance.GetPositionList(1)[i] + new Vector2(0, 10))
-            + new Vector2(540, 960 + panel.transform.localPosition.y);
-        panel.OnBeginDrag(new PointerEventData { position = point(from) });
-        panel.OnDrag(new PointerEventData { position = point(to) });
-        panel.OnEndDrag(new PointerEventData { position = point(to) });
+            + new Vector2(540, 960 + SeatPanel.Instance.transform.localPosition.y);
+        TestGame.Drag(point(from), point(to));
     }
 
     static int[] Cars()

@@ -1,4 +1,3 @@
-using System.IO;
 using UnityEngine;
 using Xunit;
 
@@ -8,10 +7,8 @@ public class RaceTests
     /// <summary>Starts on a save with these playerInfo fields and the tutorial done.</summary>
     static void StartWith(string playerInfo, bool playGuideSeen = true)
     {
-        string dir = TestGame.NewSave();
-        File.WriteAllText(Path.Combine(dir, "PlayerData.json"), "{\"playerInfo\":{" + playerInfo
+        TestGame.StartFrom("{\"playerInfo\":{" + playerInfo
             + "},\"guideInfo\":{\"isFinishGuide\":true,\"isFinishShowPlayGameGuide\":" + (playGuideSeen ? "true" : "false") + "}}");
-        TestGame.Start();
     }
 
     static double PlayerPercent()

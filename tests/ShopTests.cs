@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -10,11 +9,9 @@ public class ShopTests
     /// <summary>Starts on a save with these playerInfo fields, the guide finished, signed in today, away for `away` seconds.</summary>
     static void StartWith(string playerInfo, long away = 0)
     {
-        string dir = TestGame.NewSave();
         long now = TimeTool.DateTimeToTimestamp(DateTime.Now);
-        File.WriteAllText(Path.Combine(dir, "PlayerData.json"), "{\"playerInfo\":{" + playerInfo + ",\"offlineTS\":" + (now - away) +
+        TestGame.StartFrom("{\"playerInfo\":{" + playerInfo + ",\"offlineTS\":" + (now - away) +
             ",\"lastDailySignTS\":" + now + "},\"guideInfo\":{\"isFinishGuide\":true}}");
-        TestGame.Start();
     }
 
     static ShopItem Car(string number)

@@ -5,6 +5,7 @@ using System.Reflection;
 using System.Runtime.ExceptionServices;
 using System.Runtime.Loader;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -52,6 +53,21 @@ public static class TestGame
         UnityEngine.Random.InitState(7);
         new GameObject("GameManager").AddComponent<GameManager>();
         Engine.Step(Frame);
+    }
+
+    /// <summary>Starts GameManager on a new save holding this PlayerData JSON.</summary>
+    public static void StartFrom(string playerDataJson)
+    {
+        File.WriteAllText(Path.Combine(NewSave(), "PlayerData.json"), playerDataJson);
+        Start();
+    }
+
+    /// <summary>Drags on the seat field between two screen points, as the host's drag does.</summary>
+    public static void Drag(Vector2 from, Vector2 to)
+    {
+        SeatPanel.Instance.OnBeginDrag(new PointerEventData { position = from });
+        SeatPanel.Instance.OnDrag(new PointerEventData { position = to });
+        SeatPanel.Instance.OnEndDrag(new PointerEventData { position = to });
     }
 
     public static void Wait(float seconds)

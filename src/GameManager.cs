@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using Dreamteck.Splines;
 using PathologicalGames;
 using UnityEngine;
@@ -24,8 +23,10 @@ public class GameManager : MonoBehaviour
         new GameObject("UI").transform.SetParent(canvas.transform, false);
 
         CameraController cameraController = Make<CameraController>(null);
-        new GameObject("Main Camera").AddComponent<Camera>().transform.SetParent(cameraController.transform);
-        cameraController.transform.GetChild(cameraController.transform.childCount - 1).SetSiblingIndex(0);
+        //相机是相机架的第一个子物体
+        Transform mainCamera = new GameObject("Main Camera").AddComponent<Camera>().transform;
+        mainCamera.SetParent(cameraController.transform, false);
+        mainCamera.SetSiblingIndex(0);
 
         Make<RoadController>(null);
         Make<GamePSPool>(null);

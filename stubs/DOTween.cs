@@ -64,7 +64,7 @@ namespace DG.Tweening
             {
                 if (!tween.killed)
                 {
-                    tween.Kill(complete);
+                    tween.Kill();
                     count++;
                 }
             }
@@ -93,14 +93,14 @@ namespace DG.Tweening
             active.Add(tween);
         }
 
-        internal static int KillTarget(object target, bool complete)
+        internal static int KillTarget(object target)
         {
             int count = 0;
             foreach (Tween tween in active.ToArray())
             {
                 if (!tween.killed && tween.owner == null && ReferenceEquals(tween.target, target))
                 {
-                    tween.Kill(complete);
+                    tween.Kill();
                     count++;
                 }
             }
@@ -205,7 +205,7 @@ namespace DG.Tweening
             }
             if (target is UnityEngine.Object unityTarget && unityTarget == null)
             {
-                Kill(false);
+                Kill();
                 return;
             }
             elapsed += dt;
@@ -262,17 +262,9 @@ namespace DG.Tweening
             }
         }
 
-        // Stops the tween; with complete, it first jumps to its end (firing its callbacks) unless it loops forever.
-        internal virtual void Kill(bool complete)
+        // Stops the tween where it is (no caller asks to complete it first).
+        internal virtual void Kill()
         {
-            if (killed)
-            {
-                return;
-            }
-            if (complete && loops >= 0)
-            {
-                Advance(1e7f);
-            }
             killed = true;
         }
 
@@ -435,9 +427,9 @@ namespace DG.Tweening
             }
         }
 
-        internal override void Kill(bool complete)
+        internal override void Kill()
         {
-            base.Kill(complete);
+            base.Kill();
             foreach (Item item in items)
             {
                 if (item.tween != null)
@@ -505,7 +497,7 @@ namespace DG.Tweening
         // Kills the tweens whose target is this component (the transform shortcuts target their Transform).
         public static int DOKill(this Component target, bool complete = false)
         {
-            return DOTween.KillTarget(target, complete);
+            return DOTween.KillTarget(target);
         }
 
         public static Tweener DOMove(this Transform target, Vector3 endValue, float duration)

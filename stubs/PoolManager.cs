@@ -22,7 +22,6 @@ namespace PathologicalGames
                 {
                     GameObject go = new GameObject(poolName);
                     pool = go.AddComponent<SpawnPool>();
-                    pool.poolName = poolName;
                     pools[poolName] = pool;
                 }
                 return pool;
@@ -32,7 +31,6 @@ namespace PathologicalGames
 
     public class SpawnPool : MonoBehaviour
     {
-        public string poolName;
         // Resources folders searched in order, e.g. "Car/", "Item/".
         public List<string> prefabFolders = new List<string>();
         private readonly List<Transform> despawned = new List<Transform>();

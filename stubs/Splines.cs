@@ -157,8 +157,6 @@ namespace Dreamteck.Splines
     {
         // Euler angles applied on top of the facing rotation; z rolls the object around the spline.
         public Vector3 rotationOffset;
-        // Offset from the spline centre in the rolled frame (x right, y up); zero keeps the object on the centre line.
-        public Vector2 offset;
         internal object owner;
     }
 
@@ -189,15 +187,12 @@ namespace Dreamteck.Splines
     {
         public enum Wrap
         {
-            Default,
-            Loop,
-            PingPong
+            Default
         }
 
         public float followSpeed = 1f;
         public bool autoFollow = true;
         public Wrap wrapMode = Wrap.Default;
-        private int direction = 1;
         private TransformModule module = new TransformModule();
 
         public TransformModule motion
@@ -206,7 +201,7 @@ namespace Dreamteck.Splines
             {
                 if (!ReferenceEquals(module.owner, this))
                 {
-                    module = new TransformModule { rotationOffset = module.rotationOffset, offset = module.offset, owner = this };
+                    module = new TransformModule { rotationOffset = module.rotationOffset, owner = this };
                 }
                 return module;
             }
@@ -245,17 +240,7 @@ namespace Dreamteck.Splines
             {
                 return;
             }
-            double percent = result.percent + direction * distance / length;
-            if (wrapMode == Wrap.Loop)
-            {
-                percent -= Math.Floor(percent);
-            }
-            else if (wrapMode == Wrap.PingPong && (percent > 1.0 || percent < 0.0))
-            {
-                percent = percent > 1.0 ? 2.0 - percent : -percent;
-                direction = -direction;
-            }
-            result.percent = SplineComputer.Clamp01(percent);
+            result.percent = SplineComputer.Clamp01(result.percent + distance / length);
         }
 
         // Puts the transform on the spline facing along it, rolled by motion.rotationOffset around the spline.
@@ -271,7 +256,7 @@ namespace Dreamteck.Splines
                 ? Quaternion.LookRotation(forward, computer.transform.up)
                 : computer.transform.rotation;
             rotation = rotation * Quaternion.Euler(motion.rotationOffset);
-            transform.position = computer.EvaluatePosition(percent) + rotation * new Vector3(motion.offset.x, motion.offset.y, 0f);
+            transform.position = computer.EvaluatePosition(percent);
             transform.rotation = rotation;
         }
     }
@@ -294,9 +279,7 @@ namespace Dreamteck.Splines
         public enum UVMode
         {
             Clip,
-            UniformClip,
-            Clamp,
-            UniformClamp
+            UniformClip
         }
 
         public bool flipFaces;

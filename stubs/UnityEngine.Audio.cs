@@ -10,9 +10,6 @@ namespace UnityEngine
         public AudioClip clip;
         public float volume = 1f;
         public bool loop;
-        public bool mute;
-
-        internal AudioClip lastOneShot;
 
         public bool isPlaying { get; private set; }
 
@@ -21,14 +18,8 @@ namespace UnityEngine
             isPlaying = clip != null;
         }
 
-        public void Stop()
+        public void PlayOneShot(AudioClip clip)
         {
-            isPlaying = false;
-        }
-
-        public void PlayOneShot(AudioClip clip, float volumeScale = 1f)
-        {
-            lastOneShot = clip;
         }
     }
 }

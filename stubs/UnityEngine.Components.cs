@@ -8,8 +8,6 @@ namespace UnityEngine.Rendering
     {
         Off = 0,
         On = 1,
-        TwoSided = 2,
-        ShadowsOnly = 3,
     }
 }
 
@@ -73,18 +71,15 @@ namespace UnityEngine
 
         int generation;
 
-        internal string lastTrigger;
-
         public void SetTrigger(string name)
         {
-            lastTrigger = name;
             int mine = ++generation;
             if (!name.EndsWith("Trigger") || speed <= 0)
             {
                 return;
             }
             string clipEvent = name.Substring(0, name.Length - "Trigger".Length) + "End";
-            Engine.Schedule(null, clipLength / speed, () =>
+            Engine.Schedule(clipLength / speed, () =>
             {
                 if (!destroyed && mine == generation && isActiveAndEnabled)
                 {
@@ -102,7 +97,7 @@ namespace UnityEngine
             get
             {
                 Camera[] all = Engine.LiveComponents(typeof(Camera)).Cast<Camera>().Where(c => c.enabled).ToArray();
-                return all.FirstOrDefault(c => c.tag == "MainCamera") ?? all.FirstOrDefault();
+                return all.FirstOrDefault(c => c.gameObject.tag == "MainCamera") ?? all.FirstOrDefault();
             }
         }
     }
@@ -121,7 +116,6 @@ namespace UnityEngine
 
     public class Renderer : Component
     {
-        public bool enabled = true;
         public Material material;
         public bool receiveShadows = true;
         public Rendering.ShadowCastingMode shadowCastingMode = Rendering.ShadowCastingMode.On;
@@ -138,17 +132,15 @@ namespace UnityEngine
         }
     }
 
-    public class MeshFilter : Component
-    {
-    }
-
     public class ParticleSystem : Component
     {
-        public bool isPlaying { get; private set; }
+        public void Play()
+        {
+        }
 
-        public void Play() => isPlaying = true;
-
-        public void Pause() => isPlaying = false;
+        public void Pause()
+        {
+        }
     }
 
     public class TextMesh : Component

@@ -46,19 +46,14 @@ namespace UnityEngine
             }
         }
 
-        public static T Instantiate<T>(T original) where T : Object => (T)Instantiate((Object)original);
-
-        public static Object Instantiate(Object original)
+        /// <summary>Of a GameObject, the only kind the code instantiates.</summary>
+        public static T Instantiate<T>(T original) where T : Object
         {
             if (IsNull(original))
             {
                 throw new ArgumentException("The Object you want to instantiate is null.");
             }
-            GameObject source = original as GameObject ?? (original as Component)?.gameObject;
-            if (source == null)
-            {
-                return Resources.CopyAsset(original);
-            }
+            var source = (GameObject)(Object)original;
             // A loaded prefab is built again from its source; a live object is cloned.
             bool isPrefab = source.prefabPath != null && !source.isLive;
             GameObject clone = isPrefab ? Resources.BuildPrefab(source.prefabPath) : SceneCloner.Clone(source);
@@ -69,12 +64,10 @@ namespace UnityEngine
             clone.transform.localScale = source.transform.localScale;
             clone.activeSelfValue = source.activeSelf;
             Engine.MakeLive(clone);
-            return original is Component c ? SceneCloner.Counterpart(source, clone, c) : clone;
+            return (T)(Object)clone;
         }
 
-        public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T));
-
-        public static Object FindObjectOfType(Type type) => Engine.LiveComponents(type).FirstOrDefault();
+        public static T FindObjectOfType<T>() where T : Object => (T)Engine.LiveComponents(typeof(T)).FirstOrDefault();
 
         public static T[] FindObjectsOfType<T>() where T : Object => Engine.LiveComponents(typeof(T)).Cast<T>().ToArray();
 
@@ -112,8 +105,6 @@ namespace UnityEngine
         }
 
         public Transform transform { get; }
-
-        public GameObject gameObject => this;
 
         public bool activeSelf => activeSelfValue;
 
@@ -156,12 +147,9 @@ namespace UnityEngine
             }
             foreach (RequireComponent req in type.GetCustomAttributes(typeof(RequireComponent), true))
             {
-                foreach (Type needed in new[] { req.m_Type0, req.m_Type1 })
+                if (GetComponent(req.m_Type0) == null)
                 {
-                    if (needed != null && GetComponent(needed) == null)
-                    {
-                        AddComponent(needed);
-                    }
+                    AddComponent(req.m_Type0);
                 }
             }
             var c = (Component)Activator.CreateInstance(type, true);
@@ -288,11 +276,11 @@ namespace UnityEngine
         }
 
         /// <summary>Calls the named method on every MonoBehaviour of this object (as an animation event does).</summary>
-        internal void SendMessageInternal(string methodName, object arg = null)
+        internal void SendMessageInternal(string methodName)
         {
             foreach (MonoBehaviour b in components.OfType<MonoBehaviour>().ToArray())
             {
-                Engine.SendMessage(b, methodName, arg);
+                Engine.SendMessage(b, methodName, null);
             }
         }
     }
@@ -320,19 +308,12 @@ namespace UnityEngine
             }
         }
 
-        public string tag
-        {
-            get => go.tag;
-            set => go.tag = value;
-        }
-
         /// <summary>Runs when the component is added, before Awake (and for prefabs, which never wake).</summary>
         internal virtual void OnAdded()
         {
         }
 
         public T GetComponent<T>() => go.GetComponent<T>();
-        public Component GetComponent(Type type) => go.GetComponent(type);
         public T[] GetComponents<T>() => go.GetComponents<T>();
         public T GetComponentInChildren<T>(bool includeInactive = false) => go.GetComponentInChildren<T>(includeInactive);
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => go.GetComponentsInChildren<T>(includeInactive);
@@ -372,8 +353,7 @@ namespace UnityEngine
 
         public Coroutine StartCoroutine(string methodName, object value)
         {
-            MethodInfo m = Engine.FindMethod(GetType(), methodName, value == null ? 0 : 1)
-                ?? Engine.FindMethod(GetType(), methodName, 0);
+            MethodInfo m = Engine.FindMethod(GetType(), methodName, value == null ? 0 : 1);
             if (m == null || !typeof(IEnumerator).IsAssignableFrom(m.ReturnType))
             {
                 Debug.LogError("Coroutine '" + methodName + "' couldn't be started: no such method on " + GetType().Name);
@@ -395,8 +375,6 @@ namespace UnityEngine
         }
 
         public void CancelInvoke(string methodName) => Engine.CancelInvoke(this, methodName);
-
-        public void CancelInvoke() => Engine.CancelInvoke(this, null);
     }
 
     public class ScriptableObject : Object
@@ -439,11 +417,8 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
     public class HeaderAttribute : Attribute
     {
-        public readonly string header;
-
         public HeaderAttribute(string header)
         {
-            this.header = header;
         }
     }
 
@@ -466,8 +441,6 @@ namespace UnityEngine
     public sealed class CreateAssetMenuAttribute : Attribute
     {
         public string menuName { get; set; }
-        public string fileName { get; set; }
-        public int order { get; set; }
     }
 
     /// <summary>AddComponent (and the prefab loader) adds the named components first if missing.</summary>
@@ -475,17 +448,10 @@ namespace UnityEngine
     public sealed class RequireComponent : Attribute
     {
         public Type m_Type0;
-        public Type m_Type1;
 
         public RequireComponent(Type requiredComponent)
         {
             m_Type0 = requiredComponent;
-        }
-
-        public RequireComponent(Type requiredComponent, Type requiredComponent2)
-        {
-            m_Type0 = requiredComponent;
-            m_Type1 = requiredComponent2;
         }
     }
 }

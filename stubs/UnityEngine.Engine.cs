@@ -12,9 +12,7 @@ namespace UnityEngine
         internal static double timeD;
 
         public static float deltaTime { get; internal set; }
-        public static float unscaledDeltaTime { get; internal set; }
         public static float time => (float)timeD;
-        public static float unscaledTime { get; internal set; }
         public static float timeScale { get; set; } = 1f;
         public static int frameCount { get; internal set; }
     }
@@ -60,8 +58,6 @@ namespace UnityEngine
         public static void Step(float dt)
         {
             Time.frameCount++;
-            Time.unscaledDeltaTime = dt;
-            Time.unscaledTime += dt;
             Time.deltaTime = dt * Time.timeScale;
             Time.timeD += Time.deltaTime;
             Input.NewFrame();
@@ -150,8 +146,6 @@ namespace UnityEngine
         }
 
         internal static void RemoveRoot(GameObject g) => roots.Remove(g);
-
-        internal static int RootIndex(GameObject g) => roots.IndexOf(g);
 
         internal static void SetRootIndex(GameObject g, int index)
         {
@@ -330,18 +324,10 @@ namespace UnityEngine
                     {
                         DestroyGameObject(g);
                     }
-                    else if (o is Transform t)
-                    {
-                        Debug.LogError("Destroying the transform component is not permitted: " + t.name);
-                    }
                     else if (o is Component c)
                     {
                         DestroyComponent(c);
                         c.go.components.Remove(c);
-                    }
-                    else
-                    {
-                        o.destroyed = true;
                     }
                 }
             }
@@ -439,17 +425,15 @@ namespace UnityEngine
         }
 
         /// <summary>Calls the named method with the argument if it takes one, else without.</summary>
-        internal static bool SendMessage(MonoBehaviour b, string name, object arg)
+        internal static void SendMessage(MonoBehaviour b, string name, object arg)
         {
             MethodInfo m = FindMethod(b.GetType(), name, 1);
             if (m != null)
             {
                 Invoke(b, m, new[] { arg });
-                return true;
+                return;
             }
-            m = FindMethod(b.GetType(), name, 0);
-            Invoke(b, m, null);
-            return m != null;
+            Invoke(b, FindMethod(b.GetType(), name, 0), null);
         }
 
         static void RunMessage(string name)
@@ -621,17 +605,17 @@ namespace UnityEngine
             timers.Add(new Timer { owner = owner, methodName = methodName, due = Time.timeD + time, repeat = repeat });
         }
 
-        /// <summary>Runs the action after delay seconds of scaled time (dropped if the owner is destroyed first).</summary>
-        internal static void Schedule(MonoBehaviour owner, float delay, Action action)
+        /// <summary>Runs the action after delay seconds of scaled time.</summary>
+        internal static void Schedule(float delay, Action action)
         {
-            timers.Add(new Timer { owner = owner, action = action, due = Time.timeD + delay });
+            timers.Add(new Timer { action = action, due = Time.timeD + delay });
         }
 
         internal static void CancelInvoke(MonoBehaviour owner, string methodName)
         {
             foreach (Timer t in timers)
             {
-                if (t.owner == owner && t.methodName != null && (methodName == null || t.methodName == methodName))
+                if (t.owner == owner && t.methodName == methodName)
                 {
                     t.cancelled = true;
                 }

@@ -1,16 +1,6 @@
 // Stand-in for UnityEngine.EventSystems: drag handler interfaces, EventTrigger and PointerEventData; the host raises the drags (Unity is not on this machine).
 namespace UnityEngine.EventSystems
 {
-    public interface IBeginDragHandler
-    {
-        void OnBeginDrag(PointerEventData eventData);
-    }
-
-    public interface IDragHandler
-    {
-        void OnDrag(PointerEventData eventData);
-    }
-
     public interface IEndDragHandler
     {
         void OnEndDrag(PointerEventData eventData);
@@ -22,7 +12,7 @@ namespace UnityEngine.EventSystems
         public Vector2 position { get; set; }
     }
 
-    public class EventTrigger : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDragHandler
+    public class EventTrigger : MonoBehaviour
     {
         public virtual void OnBeginDrag(PointerEventData eventData)
         {

@@ -7,11 +7,9 @@ namespace UnityEngine
 {
     public enum KeyCode
     {
-        None = 0,
-        Return = 13,
-        Escape = 27,
-        Space = 32,
-        A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
+        F = 102,
+        P = 112,
+        W = 119,
     }
 
     /// <summary>Unity's getters, plus setters for the host and the tests; presses and releases show in the next Step.</summary>
@@ -39,7 +37,6 @@ namespace UnityEngine
         public static bool GetMouseButtonDown(int button) => State(mouse, button).down;
         public static bool GetMouseButtonUp(int button) => State(mouse, button).up;
 
-        public static bool GetKey(KeyCode key) => State(keys, key).held;
         public static bool GetKeyDown(KeyCode key) => State(keys, key).down;
         public static bool GetKeyUp(KeyCode key) => State(keys, key).up;
 
@@ -93,8 +90,8 @@ namespace UnityEngine
 
     public static class Screen
     {
-        public static int width { get; set; } = 1080;
-        public static int height { get; set; } = 1920;
+        public static int width { get; } = 1080;
+        public static int height { get; } = 1920;
     }
 
     public static class Application

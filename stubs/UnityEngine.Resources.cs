@@ -27,13 +27,12 @@ namespace UnityEngine
 
         static string Root => Path.Combine(AppContext.BaseDirectory, "Resources");
 
-        public static T Load<T>(string path) where T : Object => (T)Load(path, typeof(T));
-
-        public static Object Load(string path, Type type)
+        public static T Load<T>(string path) where T : Object
         {
+            Type type = typeof(T);
             if (cache.TryGetValue((type, path), out Object cached))
             {
-                return cached;
+                return (T)cached;
             }
             Object result;
             if (typeof(TextAsset).IsAssignableFrom(type))
@@ -44,13 +43,9 @@ namespace UnityEngine
             {
                 result = LoadScriptable(path, type);
             }
-            else if (type == typeof(GameObject) || type == typeof(Object))
+            else if (type == typeof(GameObject))
             {
                 result = BuildPrefab(path);
-            }
-            else if (typeof(Component).IsAssignableFrom(type))
-            {
-                result = ((GameObject)Load(path, typeof(GameObject))).GetComponent(type);
             }
             else
             {
@@ -61,10 +56,9 @@ namespace UnityEngine
             {
                 cache[(type, path)] = result;
             }
-            return result;
+            return (T)result;
         }
 
-        /// <summary>True if a recipe or a MonoBehaviour class named like the last part exists for the path.</summary>
         /// <summary>True if a recipe file exists for the path (a class rule does not depend on the folder).</summary>
         internal static bool HasRecipe(string path) => File.Exists(FilePath(path, ".json"));
 
@@ -99,14 +93,6 @@ namespace UnityEngine
             }
             asset.name = LastPart(path);
             return asset;
-        }
-
-        internal static Object CopyAsset(Object original)
-        {
-            var copy = (Object)Activator.CreateInstance(original.GetType(), true);
-            SceneCloner.CopyFields(original, copy, new Dictionary<Object, Object>());
-            copy.name = original.name + " (Clone)";
-            return copy;
         }
 
         // ---- prefabs ----
@@ -201,12 +187,6 @@ namespace UnityEngine
                     f.SetValue(target, Convert(value, f.FieldType, root));
                     return;
                 }
-                PropertyInfo p = t.GetProperty(name, flags);
-                if (p != null && p.CanWrite)
-                {
-                    p.SetValue(target, Convert(value, p.PropertyType, root));
-                    return;
-                }
             }
             Debug.LogError("Recipe '" + path + "': " + target.GetType().Name + " has no field '" + name + "'");
         }
@@ -217,39 +197,12 @@ namespace UnityEngine
             {
                 return ResolveReference(root, ((string)token).Substring(1), type);
             }
-            Type element = ElementType(type);
-            if (token is JArray array && element != null && typeof(Object).IsAssignableFrom(element))
-            {
-                var items = array.Select(item => Convert(item, element, root)).ToArray();
-                IList list = type.IsArray ? Array.CreateInstance(element, items.Length) : (IList)Activator.CreateInstance(type);
-                for (int i = 0; i < items.Length; i++)
-                {
-                    if (type.IsArray)
-                    {
-                        list[i] = items[i];
-                    }
-                    else
-                    {
-                        list.Add(items[i]);
-                    }
-                }
-                return list;
-            }
             return token.ToObject(type, Serializer);
-        }
-
-        static Type ElementType(Type type)
-        {
-            if (type.IsArray)
-            {
-                return type.GetElementType();
-            }
-            return type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>) ? type.GetGenericArguments()[0] : null;
         }
 
         static object ResolveReference(GameObject root, string path, Type type)
         {
-            Transform t = path.Length == 0 ? root.transform : root.transform.Find(path);
+            Transform t = root.transform.Find(path);
             if (t == null)
             {
                 Debug.LogError("Recipe '" + root.name + "': no object at '@" + path + "'");
@@ -530,23 +483,6 @@ namespace UnityEngine
                 return true;
             }
             return false;
-        }
-
-        /// <summary>The component in the clone at the same place as c in the source.</summary>
-        internal static Component Counterpart(GameObject source, GameObject clone, Component c)
-        {
-            var indices = new Stack<int>();
-            for (Transform t = c.transform; t != source.transform; t = t.parentTransform)
-            {
-                indices.Push(t.GetSiblingIndex());
-            }
-            Transform target = clone.transform;
-            while (indices.Count > 0)
-            {
-                target = target.GetChild(indices.Pop());
-            }
-            int index = c.gameObject.components.IndexOf(c);
-            return target.gameObject.components.ElementAtOrDefault(index) ?? target.gameObject.GetComponent(c.GetType());
         }
     }
 }

@@ -5,7 +5,6 @@ namespace UnityEngine
 {
     public enum Space
     {
-        World = 0,
         Self = 1,
     }
 
@@ -155,11 +154,6 @@ namespace UnityEngine
 
         List<Transform> Siblings => parentTransform != null ? parentTransform.children : null;
 
-        public int GetSiblingIndex()
-        {
-            return Siblings?.IndexOf(this) ?? Engine.RootIndex(go);
-        }
-
         public void SetSiblingIndex(int index)
         {
             List<Transform> siblings = Siblings;
@@ -176,7 +170,7 @@ namespace UnityEngine
 
         public void Translate(Vector3 translation, Space relativeTo)
         {
-            position += relativeTo == Space.Self ? TransformDirection(translation) : translation;
+            position += TransformDirection(translation);
         }
 
         public void Rotate(Vector3 eulers)

@@ -1,11 +1,10 @@
 using System.Collections.Generic;
 using System.Globalization;
-using System.Text;
 using UnityEngine;
 
 /// <summary>
-/// 只读表格基类：读取 Resources/Data/表名.csv。逗号分隔，第一行是列名，第一列是 id；
-/// 含逗号的单元格用双引号括起，引号内的 "" 表示一个引号。子类在构造函数里调用 InitData。
+/// 只读表格基类：读取 Resources/Data/表名.csv。逗号分隔，第一行是列名，第一列是 id。
+/// 子类在构造函数里调用 InitData。
 /// </summary>
 public abstract class ICSVData<T> : SingletonBase<T> where T : ICSVData<T>, new()
 {
@@ -35,10 +34,10 @@ public abstract class ICSVData<T> : SingletonBase<T> where T : ICSVData<T>, new(
             Debug.LogError("表不存在:" + tableName);
             return;
         }
-        List<List<string>> rows = ParseCSV(textAsset.text.TrimStart('\uFEFF'));
-        if (rows.Count == 0)
+        List<List<string>> rows = new List<List<string>>();
+        foreach (string line in textAsset.text.Split('\n'))
         {
-            return;
+            rows.Add(new List<string>(line.Split(',')));
         }
         for (int i = 0; i < rows[0].Count; i++)
         {
@@ -123,66 +122,5 @@ public abstract class ICSVData<T> : SingletonBase<T> where T : ICSVData<T>, new(
     public int GetDataRow()
     {
         return idList.Count;
-    }
-
-    /// <summary>
-    /// 拆成行和格。引号内的逗号和换行属于格内容。
-    /// </summary>
-    private static List<List<string>> ParseCSV(string text)
-    {
-        List<List<string>> rows = new List<List<string>>();
-        List<string> row = new List<string>();
-        StringBuilder cell = new StringBuilder();
-        bool inQuotes = false;
-        for (int i = 0; i < text.Length; i++)
-        {
-            char c = text[i];
-            if (inQuotes)
-            {
-                if (c != '"')
-                {
-                    cell.Append(c);
-                }
-                else if (i + 1 < text.Length && text[i + 1] == '"')
-                {
-                    cell.Append('"');
-                    i++;
-                }
-                else
-                {
-                    inQuotes = false;
-                }
-            }
-            else if (c == '"')
-            {
-                inQuotes = true;
-            }
-            else if (c == ',')
-            {
-                row.Add(cell.ToString());
-                cell.Clear();
-            }
-            else if (c == '\r' || c == '\n')
-            {
-                if (c == '\r' && i + 1 < text.Length && text[i + 1] == '\n')
-                {
-                    i++;
-                }
-                row.Add(cell.ToString());
-                cell.Clear();
-                rows.Add(row);
-                row = new List<string>();
-            }
-            else
-            {
-                cell.Append(c);
-            }
-        }
-        if (cell.Length > 0 || row.Count > 0)
-        {
-            row.Add(cell.ToString());
-            rows.Add(row);
-        }
-        return rows;
     }
 }

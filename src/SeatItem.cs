@@ -63,6 +63,8 @@ public class SeatItem : MonoBehaviour
             carImage.SetNativeSize();
             levelText.text = seatParam.carId.ToString();
             earnInterval = SingletonBase<CarData>.Instance.GetGoldInterval(seatParam.carId) / 1000f;
+            // A car set while a boost runs pays at the boosted interval.
+            earnInterval /= 1 + SingletonBase<PlayerData>.Instance.EarnCoinSpeed;
             // A random start phase keeps seats that are filled together from paying out on the
             // same frame.
             m_earnTime = Random.Range(0f, earnInterval);
@@ -72,9 +74,9 @@ public class SeatItem : MonoBehaviour
 
     private void EarnCoinSpeedChange(float speed)
     {
-        if (speed == 0)
+        if (speed == 1)
         {
-            // Zero speed restores the base interval but leaves the current countdown as it is.
+            // The multiplier 1 (no boost) restores the base interval but leaves the current countdown as it is.
             earnInterval = SingletonBase<CarData>.Instance.GetGoldInterval(seatParam.carId) / 1000f;
         }
         else

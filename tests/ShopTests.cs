@@ -93,22 +93,45 @@ public class ShopTests
         });
     }
 
+    /// <summary>Coins the seats earn over 100 s.</summary>
+    static decimal Earned100()
+    {
+        decimal before = PlayerData.Instance.Coin;
+        TestGame.Wait(100);
+        return PlayerData.Instance.Coin - before;
+    }
+
     [Fact]
-    public void TheSpeedBoostBoughtByJewelsAndVideoCountsDownOnTheMainScreenAndEnds()
+    public void TheSpeedBoostBoughtByJewelsAndVideoDoublesIncomeUntilItsCountDownEnds()
     {
         TestGame.Run(() =>
         {
-            StartWith("\"jewel\":5");
+            StartWith("\"jewel\":5,\"seatList\":[{\"carId\":1},{\"carId\":1},{\"carId\":1},{\"carId\":1}]");
+            Assert.InRange(Earned100(), 380m, 420m);
             TestGame.Active<MainPanel>().EarnCoinSpeedOnClick();
             TestGame.Active<EarnCoinSpeedPanel>().JewelOnClick();
             TestGame.Active<EarnCoinSpeedPanel>().VideoOnClick();
             TestGame.Wait(0.1f);
             Assert.Equal((2, 1f), (PlayerData.Instance.Jewel, PlayerData.Instance.EarnCoinSpeed));
             TestGame.Active<EarnCoinSpeedPanel>().CloseOnClick();
-            TestGame.Wait(100.5f);
+            Assert.InRange(Earned100(), 780m, 820m);
             Assert.Equal("03:20", TestGame.Active<MainPanel>().earnCoinSpeedText.text);
-            TestGame.Wait(201);
+            TestGame.Wait(200.5f);
             Assert.Equal((0f, "00:00"), (PlayerData.Instance.EarnCoinSpeed, TestGame.Active<MainPanel>().earnCoinSpeedText.text));
+            Assert.InRange(Earned100(), 380m, 420m);
+        });
+    }
+
+    [Fact]
+    public void SeatsFilledWhileABoostRunsEarnAtTheBoostedRate()
+    {
+        TestGame.Run(() =>
+        {
+            // a boost still running in the save; a car bought into the fifth seat during it
+            StartWith("\"coin\":1000,\"playerLevel\":2,\"earnCoinSpeed\":1,\"earnCoinSpeedTime\":900,\"seatList\":[{\"carId\":1},{\"carId\":1},{\"carId\":1},{\"carId\":1}]");
+            TestGame.Active<MainPanel>().CarOnClick();
+            Assert.Equal(1, PlayerData.Instance.SeatList[4].carId);
+            Assert.InRange(Earned100(), 980m, 1020m);
         });
     }
 

@@ -17,7 +17,7 @@ public class ExchangeCoinItem : MonoBehaviour
     {
         hourNum = ExchangeCoinData.Instance.GetHour(id);
         decimal earn = CarHelper.Instance.GetCarEarnPerSecond();
-        // Coins equal per-second earnings times the item's hours, read once at Init; for example,
+        // Coins equal per-second earnings times the item's hours, read at each Init; for example,
         // 5/s for 2 hours gives 5 × 3600 × 2 = 36000.
         coinGetNum = earn * 3600 * hourNum;
 

@@ -24,6 +24,19 @@ public class ExchangeCoinPanel : BasePanel
         }
     }
 
+    /// <summary>
+    /// Each time the panel opens, every offer is worked out again from the current earnings.
+    /// </summary>
+    public override void Show()
+    {
+        base.Show();
+        var list = ExchangeCoinData.Instance.GetIDList();
+        for (int i = 0; i < list.Count; i++)
+        {
+            container.GetChild(i).GetComponent<ExchangeCoinItem>().Init(list[i]);
+        }
+    }
+
     public void CloseOnClick()
     {
         UIManager.Instance.HidePanel();

@@ -153,16 +153,23 @@ public class ShopTests
     }
 
     [Fact]
-    public void JewelsBuyCoinsWorthTheHoursOfIncome()
+    public void JewelsBuyCoinsWorthTheHoursOfIncomeWhenThePanelOpens()
     {
         TestGame.Run(() =>
         {
-            // two cars of id 1 earn 2 coins a second
-            StartWith("\"jewel\":15,\"seatList\":[{\"carId\":1},{\"carId\":1}]");
+            // one car of id 1 earns 1 coin a second; a second one is bought after the start
+            StartWith("\"coin\":1000,\"jewel\":25,\"seatList\":[{\"carId\":1}]");
+            TestGame.Active<MainPanel>().CarOnClick();
             TestGame.Active<MainPanel>().BuyCoinOnClick();
+            ExchangeCoinItem hour = UnityEngine.Object.FindObjectsOfType<ExchangeCoinItem>().First(i => i.jewelCost.text == "10");
+            Assert.Equal("7.2K", hour.coinGet.text);
             decimal coin = PlayerData.Instance.Coin;
-            UnityEngine.Object.FindObjectsOfType<ExchangeCoinItem>().First(i => i.jewelCost.text == "10").ExchangeOnClick();
-            Assert.Equal((5, coin + 2 * 3600), (PlayerData.Instance.Jewel, PlayerData.Instance.Coin));
+            hour.ExchangeOnClick();
+            Assert.Equal((15, coin + 2 * 3600), (PlayerData.Instance.Jewel, PlayerData.Instance.Coin));
+            TestGame.Active<ExchangeCoinPanel>().CloseOnClick();
+            TestGame.Active<MainPanel>().CarOnClick();
+            TestGame.Active<MainPanel>().BuyCoinOnClick();
+            Assert.Equal("10.8K", hour.coinGet.text);
         });
     }
 

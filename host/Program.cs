@@ -149,5 +149,8 @@ public static class Program
                 Console.WriteLine("  " + input.name + ": " + input.text);
             }
         }
+        RedPointMgr red = RedPointMgr.Instance;
+        GameObject[] points = { red.singinRed, red.missionRed, red.lotteryRed };
+        Console.WriteLine("[red points on] " + string.Join(" ", points.Where(p => p.activeSelf).Select(p => p.name)));
     }
 }

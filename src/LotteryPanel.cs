@@ -363,6 +363,7 @@ public class LotteryPanel:BasePanel
         {
             //补充免费抽奖
             SingletonBase<PlayerData>.Instance.LotteryFreeADTimes++;
+            SingletonBase<PlayerData>.Instance.LotteryRecoverTS += recoverSecond;
             freeCount.SetText(string.Format(SingletonBase<LanguageData>.Instance.GetText("FreeNums"), SingletonBase<PlayerData>.Instance.LotteryFreeADTimes));
             CheckRecover();
         }

@@ -75,10 +75,11 @@ public class MissionPage : BasePage
             tran.localScale = Vector3.one;
             tran.gameObject.SetActive(true);
             MissionItem item = tran.GetComponent<MissionItem>();
+            // The row is in the list before SetData raises MissionRedPoint, so the check sees it.
             // SetData uses the id the pooled row already holds. No Init is called here, so no
             // event subscription is added.
-            item.SetData();
             itemList.Add(item);
+            item.SetData();
         }
         RectTransform rect = transform.GetComponent<RectTransform>();
         rect.sizeDelta = new Vector2(rect.sizeDelta.x, 130*idList.Count);

@@ -67,6 +67,22 @@ public class FeatureTests
     }
 
     [Fact]
+    public void AFreeSpinRecoveredWhileThePanelIsOpenStartsANewEightHourCountDown()
+    {
+        TestGame.Run(() =>
+        {
+            PlayerData data = StartWith("", Done + ",\"lotteryInfo\":{\"adFreeCountTimes\":0,\"lastRecoverTime\":" + (Now - 28800 + 60) + "}");
+            TestGame.Active<MainPanel>().TurnOnClick();
+            LotteryPanel lottery = TestGame.Active<LotteryPanel>();
+            TestGame.Wait(70);
+            Assert.Equal("免费次数：1", lottery.freeCount.text);
+            Assert.Matches("0(7:59|8:00):..后恢复", lottery.recoverTime.text);
+            TestGame.Wait(60);
+            Assert.Equal(1, data.LotteryFreeADTimes);
+        });
+    }
+
+    [Fact]
     public void SignInTakesTheDaysRewardOnceAndTheRedPointFollows()
     {
         TestGame.Run(() =>
@@ -97,7 +113,7 @@ public class FeatureTests
     }
 
     [Fact]
-    public void MissionsCountNewCarsAndPayAFinishedMissionOnce()
+    public void MissionsCountNewCarsAndPayAFinishedMissionOnceAndTheRedPointFollows()
     {
         TestGame.Run(() =>
         {
@@ -107,6 +123,7 @@ public class FeatureTests
             Assert.Equal(5, data.GetMissionFinishCount(1));
             Assert.True(RedPointMgr.Instance.missionRed.activeSelf);
             TestGame.Active<MainPanel>().TaskOnClick();
+            Assert.True(RedPointMgr.Instance.missionRed.activeSelf);
             MissionItem item = Array.Find(UnityEngine.Object.FindObjectsOfType<MissionItem>(), i => i.id == 1);
             item.ItemClick();
             item.ItemClick();

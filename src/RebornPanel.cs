@@ -55,7 +55,7 @@ public class RebornPanel : BasePanel
                 downTimeTextImg.sprite = inverSprite;
             }    
 
-            // If the countdown runs out without an ad, the game goes straight to the lose panel.
+            // If the countdown runs out without an ad, the race ends on the lose panel.
             if (curLeftTime <= 0)
             {
                 EndDownTime();
@@ -69,7 +69,7 @@ public class RebornPanel : BasePanel
     {
         isUpdateDownTime = false;
         UIManager.Instance.HidePanel();
-        UIManager.Instance.ShowPanel(PanelType.LosePanel);
+        GameController.Instance.SetGameOver();
     }
     #region UI事件
     /// <summary>

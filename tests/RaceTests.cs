@@ -132,6 +132,29 @@ public class RaceTests
     }
 
     [Fact]
+    public void TheReviveCountDownRunningOutEndsTheRaceAndHomeShowsTheNextQueuedPopUp()
+    {
+        TestGame.Run(() =>
+        {
+            // away 300 s: the offline panel shows at the start, the day's sign-in waits behind it
+            StartWith("\"offlineTS\":" + (TimeTool.DateTimeToTimestamp(System.DateTime.Now) - 300));
+            Assert.NotNull(TestGame.Active<OfflinePanel>());
+            TestGame.Active<MainPanel>().LevelOnClick();
+            TestGame.Wait(4);
+            FallOff();
+            TestGame.Wait(3.5f);
+            Assert.Null(TestGame.Active<RebornPanel>());
+            Assert.Single(Object.FindObjectsOfType<LosePanel>());
+            TestGame.Active<LosePanel>().HomeOnclick();
+            TestGame.Wait(1);
+            Assert.NotNull(TestGame.Active<SignInPanel>());
+            TestGame.Active<MainPanel>().LevelOnClick();
+            TestGame.Wait(5);
+            Assert.True(PlayerPercent() > 0.01);
+        });
+    }
+
+    [Fact]
     public void DistanceModeWithoutTicketsRefillsByVideoAndRaces()
     {
         TestGame.Run(() =>

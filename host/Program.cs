@@ -66,6 +66,15 @@ public static class Program
                 Engine.Step(Frame);
                 break;
             }
+            case "scroll":
+            {
+                UnityEngine.UI.ScrollRect list = (UnityEngine.UI.ScrollRect)Find("ScrollRect");
+                list.OnDrag(new PointerEventData { delta = new Vector2(float.Parse(words[1], CultureInfo.InvariantCulture), 0) });
+                Engine.Step(Frame);
+                list.OnEndDrag(new PointerEventData());
+                Engine.Step(Frame);
+                break;
+            }
             case "input":
             {
                 Component target = Find(words[1]);

@@ -102,14 +102,13 @@ namespace UnityEngine
         }
     }
 
-    /// <summary>A screen-space overlay canvas: placed at the screen centre and sized to the screen when added.</summary>
+    /// <summary>A screen-space camera canvas: its camera looks at the world origin, one pixel to one unit; sized to the screen when added.</summary>
     public class Canvas : Behaviour
     {
         public Camera worldCamera { get; set; }
 
         internal override void OnAdded()
         {
-            transform.position = new Vector3(Screen.width / 2f, Screen.height / 2f, 0);
             ((RectTransform)transform).sizeDelta = new Vector2(Screen.width, Screen.height);
         }
     }

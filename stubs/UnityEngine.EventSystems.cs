@@ -6,10 +6,12 @@ namespace UnityEngine.EventSystems
         void OnEndDrag(PointerEventData eventData);
     }
 
-    /// <summary>A pointer event; position in screen pixels.</summary>
+    /// <summary>A pointer event; position and the drag's delta in screen pixels.</summary>
     public class PointerEventData
     {
         public Vector2 position { get; set; }
+
+        public Vector2 delta { get; set; }
     }
 
     public class EventTrigger : MonoBehaviour

@@ -169,6 +169,7 @@ namespace UnityEngine
             t.localPosition = node["localPosition"]?.ToObject<Vector3>(Serializer) ?? t.localPosition;
             t.localEulerAngles = node["localEulerAngles"]?.ToObject<Vector3>(Serializer) ?? t.localEulerAngles;
             t.localScale = node["localScale"]?.ToObject<Vector3>(Serializer) ?? t.localScale;
+            ((RectTransform)t).sizeDelta = node["sizeDelta"]?.ToObject<Vector2>(Serializer) ?? ((RectTransform)t).sizeDelta;
             foreach (JToken child in node["children"] ?? new JArray())
             {
                 BuildNode((JObject)child, child.Value<string>("name") ?? "GameObject", t, fieldSets, built);

@@ -193,7 +193,7 @@ namespace UnityEngine
         }
     }
 
-    /// <summary>Every GameObject's transform here; UI positions are screen pixels.</summary>
+    /// <summary>Every GameObject's transform here; UI positions are screen pixels from the screen centre.</summary>
     public class RectTransform : Transform
     {
         public Vector2 sizeDelta = new Vector2(100, 100);
@@ -201,10 +201,10 @@ namespace UnityEngine
 
     public static class RectTransformUtility
     {
-        /// <summary>The screen point in the rect's local space (the camera is ignored: screen pixels are canvas units).</summary>
+        /// <summary>The screen point in the rect's local space (the canvas camera puts the screen centre at the world origin, one pixel to one unit).</summary>
         public static bool ScreenPointToLocalPointInRectangle(RectTransform rect, Vector2 screenPoint, Camera cam, out Vector2 localPoint)
         {
-            Vector3 local = rect.InverseTransformPoint(new Vector3(screenPoint.x, screenPoint.y, rect.position.z));
+            Vector3 local = rect.InverseTransformPoint(new Vector3(screenPoint.x - Screen.width / 2f, screenPoint.y - Screen.height / 2f, rect.position.z));
             localPoint = new Vector2(local.x, local.y);
             return true;
         }

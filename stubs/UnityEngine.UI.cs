@@ -1,5 +1,6 @@
-// Stand-in for UnityEngine.UI: Graphic, Image, Text, Selectable, Button, Toggle, InputField, ScrollRect as value holders (Unity is not on this machine).
+// Stand-in for UnityEngine.UI: Graphic, Image, Text, Selectable, Button, Toggle, InputField as value holders, ScrollRect moving its content (Unity is not on this machine).
 using UnityEngine.Events;
+using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
@@ -54,8 +55,36 @@ namespace UnityEngine.UI
         public SubmitEvent onEndEdit = new SubmitEvent();
     }
 
+    /// <summary>Moves its content sideways: by the normalized position over the width it can scroll (content width minus its own width), and by a drag's delta.</summary>
     public class ScrollRect : MonoBehaviour
     {
-        public float horizontalNormalizedPosition;
+        public RectTransform content;
+        float normalizedX;
+
+        public float horizontalNormalizedPosition
+        {
+            get => normalizedX;
+            set
+            {
+                content.localPosition -= new Vector3((value - normalizedX) * ScrollWidth, 0, 0);
+                normalizedX = value;
+            }
+        }
+
+        float ScrollWidth => content.sizeDelta.x - ((RectTransform)transform).sizeDelta.x;
+
+        public void OnDrag(PointerEventData eventData)
+        {
+            horizontalNormalizedPosition -= eventData.delta.x / ScrollWidth;
+        }
+
+        /// <summary>The event system ends the drag on every end-drag handler of the dragged object.</summary>
+        public void OnEndDrag(PointerEventData eventData)
+        {
+            foreach (IEndDragHandler handler in GetComponents<IEndDragHandler>())
+            {
+                handler.OnEndDrag(eventData);
+            }
+        }
     }
 }

@@ -1,4 +1,6 @@
 using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
 using Xunit;
 
 /// <summary>Races: the level race, its guide, win, fall and revive, distance mode, car choice.</summary>
@@ -9,6 +11,15 @@ public class RaceTests
     {
         TestGame.StartFrom("{\"playerInfo\":{" + playerInfo
             + "},\"guideInfo\":{\"isFinishGuide\":true,\"isFinishShowPlayGameGuide\":" + (playGuideSeen ? "true" : "false") + "}}");
+    }
+
+    /// <summary>Lets the car list settle, then drags it sideways by dx and releases it.</summary>
+    static void ScrollCarList(float dx)
+    {
+        TestGame.Wait(0.5f);
+        ScrollRect list = TestGame.Active<ScrollRect>();
+        list.OnDrag(new PointerEventData { delta = new Vector2(dx, 0) });
+        list.OnEndDrag(new PointerEventData());
     }
 
     static double PlayerPercent()
@@ -172,6 +183,30 @@ public class RaceTests
             TestGame.Active<CarSelectPanel>().CloseClick();
             TestGame.Active<MainPanel>().LevelOnClick();
             Assert.Equal("Car03", PlayerController.Instance.GetComponentInChildren<AnimatorManager>().name);
+        });
+    }
+
+    [Fact]
+    public void TheCarListScrollsToAnyCarAndOnlyAnUnlockedOneCanBeChosen()
+    {
+        TestGame.Run(() =>
+        {
+            StartWith("\"maxCarId\":3,\"gameCarId\":1");
+            ShowCarPanel.Instance.OnClick();
+            CarSelectPanel panel = TestGame.Active<CarSelectPanel>();
+            ScrollCarList(300);
+            Assert.Equal("lv2", panel.carLvTxt.text);
+            panel.SelectCarOnClick();
+            ScrollCarList(-900);
+            panel.SelectCarOnClick();
+            Assert.Equal("lv5", panel.carLvTxt.text);
+            Assert.Equal("车辆未解锁", TipsPanel.Instance.tipsTxt.text);
+            ScrollCarList(0);
+            Assert.Equal("lv5", panel.carLvTxt.text);
+            Assert.Equal(2, PlayerData.Instance.CurGameCarId);
+            panel.CloseClick();
+            TestGame.Active<MainPanel>().LevelOnClick();
+            Assert.Equal("Car02", PlayerController.Instance.GetComponentInChildren<AnimatorManager>().name);
         });
     }
 }

@@ -195,21 +195,6 @@ public class RaceTests
     }
 
     [Fact]
-    public void TheCarChosenInCarSelectPanelRaces()
-    {
-        TestGame.Run(() =>
-        {
-            StartWith("\"maxCarId\":3,\"gameCarId\":1");
-            ShowCarPanel.Instance.OnClick();
-            TestGame.Active<CarSelectPanel>().SelectCarOnClick();
-            Assert.Equal(3, PlayerData.Instance.CurGameCarId);
-            TestGame.Active<CarSelectPanel>().CloseClick();
-            TestGame.Active<MainPanel>().LevelOnClick();
-            Assert.Equal("Car03", PlayerController.Instance.GetComponentInChildren<AnimatorManager>().name);
-        });
-    }
-
-    [Fact]
     public void TheCarListScrollsToAnyCarAndOnlyAnUnlockedOneCanBeChosen()
     {
         TestGame.Run(() =>

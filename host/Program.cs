@@ -134,6 +134,7 @@ public static class Program
         return (Component)found[n - 1];
     }
 
+    /// <summary>Prints the texts that can be seen: on an active object, not flattened to zero scale.</summary>
     static void Show()
     {
         foreach (BasePanel panel in UnityEngine.Object.FindObjectsOfType<BasePanel>())
@@ -141,14 +142,14 @@ public static class Program
             Console.WriteLine("[" + panel.name + "]");
             foreach (TMPro.TMP_Text text in panel.GetComponentsInChildren<TMPro.TMP_Text>())
             {
-                if (!string.IsNullOrEmpty(text.text))
+                if (!string.IsNullOrEmpty(text.text) && text.transform.lossyScale.x * text.transform.lossyScale.y != 0)
                 {
                     Console.WriteLine("  " + text.name + ": " + text.text);
                 }
             }
             foreach (UnityEngine.UI.Text text in panel.GetComponentsInChildren<UnityEngine.UI.Text>())
             {
-                if (!string.IsNullOrEmpty(text.text))
+                if (!string.IsNullOrEmpty(text.text) && text.transform.lossyScale.x * text.transform.lossyScale.y != 0)
                 {
                     Console.WriteLine("  " + text.name + ": " + text.text);
                 }

@@ -27,6 +27,12 @@ public class FieldTests
         return PlayerData.Instance.SeatList.Take(4).Select(s => s.carId).ToArray();
     }
 
+    /// <summary>The level texts on screen: a seat's text shows only while its level badge does.</summary>
+    static string[] ShownLevels()
+    {
+        return SeatPanel.Instance.seatItemList.Where(s => s.levelText.gameObject.activeInHierarchy).Select(s => s.levelText.text).ToArray();
+    }
+
     [Fact]
     public void QuickBuyPutsTheBestCarOnAFreeSeatForItsPrice()
     {
@@ -50,6 +56,7 @@ public class FieldTests
             main.CarOnClick();
             Assert.Equal("金币不足", TipsPanel.Instance.tipsTxt.text);
             TestGame.Wait(2.1f);
+            Assert.False(TipsPanel.Instance.tipsTxt.gameObject.activeInHierarchy);
             data.SeatList.ForEach(s => s.carId = 3);
             main.CarOnClick();
             Assert.Equal("车位已满", TipsPanel.Instance.tipsTxt.text);
@@ -88,6 +95,7 @@ public class FieldTests
             Drag(0, 1);
             TestGame.Wait(0.5f);
             Assert.Equal(new[] { 0, 2, 0, 0 }, Cars());
+            Assert.Equal(new[] { "2" }, ShownLevels());
             Assert.Equal(2, heard);
             Assert.Equal(2, data.Exp);
             Assert.Equal(2, data.MaxCarId);
@@ -108,6 +116,7 @@ public class FieldTests
             decimal coin = data.Coin;
             Drag(2, -1);
             Assert.Equal(new[] { 0, 1, 0, 0 }, Cars());
+            Assert.Equal(new[] { "1" }, ShownLevels());
             Assert.Equal(coin + 22m, data.Coin);
         });
     }

@@ -106,12 +106,14 @@ public class GameManager : MonoBehaviour
     }
 
     /// <summary>
-    /// 车手的刚体（运动学，起飞时由代码交给物理）和触发盒。
+    /// 车手的刚体（运动学，起飞时由代码交给物理）和触发盒：一辆车大小，远小于车道间距（约 0.46）和起跑间距（约 1）。
     /// </summary>
     private static BoxCollider AddBody(GameObject go)
     {
         go.AddComponent<Rigidbody>().isKinematic = true;
-        return go.AddComponent<BoxCollider>();
+        BoxCollider box = go.AddComponent<BoxCollider>();
+        box.size = new Vector3(0.2f, 0.15f, 0.4f);
+        return box;
     }
 
     private void Update()

@@ -15,23 +15,27 @@ namespace UnityEngine
         internal Rigidbody attachedRigidbody => gameObject.GetComponentInParent<Rigidbody>();
 
         /// <summary>World axis-aligned bounds of the local box.</summary>
-        public Bounds bounds
+        public Bounds bounds => BoundsIn(null);
+
+        /// <summary>Axis-aligned bounds of the local box in frame's local space (world when null).</summary>
+        internal Bounds BoundsIn(Transform frame)
         {
-            get
+            LocalBox(out Vector3 center, out Vector3 size);
+            Vector3 h = size * 0.5f;
+            Vector3 min = new Vector3(float.MaxValue, float.MaxValue, float.MaxValue);
+            Vector3 max = -min;
+            for (int i = 0; i < 8; i++)
             {
-                LocalBox(out Vector3 center, out Vector3 size);
-                Vector3 h = size * 0.5f;
-                Vector3 min = new Vector3(float.MaxValue, float.MaxValue, float.MaxValue);
-                Vector3 max = -min;
-                for (int i = 0; i < 8; i++)
+                Vector3 corner = center + new Vector3((i & 1) == 0 ? -h.x : h.x, (i & 2) == 0 ? -h.y : h.y, (i & 4) == 0 ? -h.z : h.z);
+                Vector3 w = transform.TransformPoint(corner);
+                if (frame != null)
                 {
-                    Vector3 corner = center + new Vector3((i & 1) == 0 ? -h.x : h.x, (i & 2) == 0 ? -h.y : h.y, (i & 4) == 0 ? -h.z : h.z);
-                    Vector3 w = transform.TransformPoint(corner);
-                    min = new Vector3(Math.Min(min.x, w.x), Math.Min(min.y, w.y), Math.Min(min.z, w.z));
-                    max = new Vector3(Math.Max(max.x, w.x), Math.Max(max.y, w.y), Math.Max(max.z, w.z));
+                    w = frame.InverseTransformPoint(w);
                 }
-                return new Bounds((min + max) * 0.5f, max - min);
+                min = new Vector3(Math.Min(min.x, w.x), Math.Min(min.y, w.y), Math.Min(min.z, w.z));
+                max = new Vector3(Math.Max(max.x, w.x), Math.Max(max.y, w.y), Math.Max(max.z, w.z));
             }
+            return new Bounds((min + max) * 0.5f, max - min);
         }
 
         internal virtual void LocalBox(out Vector3 center, out Vector3 size)
@@ -133,7 +137,10 @@ namespace UnityEngine
             {
                 return b.overlapTest(ab);
             }
-            return ab.Intersects(bb);
+            // Rotated boxes overlap only if they also do along each one's own axes, not just in world bounds.
+            return ab.Intersects(bb)
+                && a.BoundsIn(a.transform).Intersects(b.BoundsIn(a.transform))
+                && b.BoundsIn(b.transform).Intersects(a.BoundsIn(b.transform));
         }
 
         /// <summary>The message goes to the collider's object and, if different, to its Rigidbody's object.</summary>

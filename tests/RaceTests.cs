@@ -1,3 +1,5 @@
+using System.Linq;
+using Dreamteck.Splines;
 using UnityEngine;
 using Xunit;
 
@@ -21,6 +23,21 @@ public class RaceTests
         Input.mousePosition = new Vector3(x, 960, 0);
         Input.SetMouseButton(0, true);
         Engine.Step(TestGame.Frame);
+    }
+
+    /// <summary>Steps until the player is past this share of the road (at most 100 s).</summary>
+    static void RideTo(double percent)
+    {
+        for (int i = 0; i < 3000 && PlayerPercent() < percent; i++)
+        {
+            Engine.Step(TestGame.Frame);
+        }
+    }
+
+    /// <summary>Level 3 has stones in the Center and Right lanes at half the road.</summary>
+    static bool RightStoneAtHalfway()
+    {
+        return Object.FindObjectsOfType<Stone>().Any(s => s.stoneState == StoneState.Right && s.GetComponent<SplineFollower>().result.percent < 0.6);
     }
 
     /// <summary>Tilts past the fly-off angle, then turns the glider away from the road and waits for the fall.</summary>
@@ -64,6 +81,54 @@ public class RaceTests
             Assert.Contains(">" + GameController.Instance.playerRank + "<", TestGame.Active<GamePanel>().rankText.text);
             Assert.True(Object.FindObjectsOfType<Stone>().Length < 2);
             Assert.NotEmpty(Object.FindObjectsOfType<SpeedUp>());
+        });
+    }
+
+    [Fact]
+    public void NoRiderMovesInTheCountDownAndLeaningAwayFromAStonesLanePassesIt()
+    {
+        TestGame.Run(() =>
+        {
+            StartWith("\"gameLevel\":3");
+            TestGame.Active<MainPanel>().LevelOnClick();
+            double[] grid = AIManager.Instance.aIControllers.Select(ai => ai.follower.result.percent).ToArray();
+            // Held 300 to the left: a lean of -50 degrees, away from the Right lane at +60.
+            Hold(540);
+            Hold(240);
+            TestGame.Wait(1);
+            Assert.Equal(grid, AIManager.Instance.aIControllers.Select(ai => ai.follower.result.percent));
+            Assert.Equal(0.005, PlayerPercent(), 3);
+            RideTo(0.52);
+            Assert.True(RightStoneAtHalfway());
+        });
+    }
+
+    [Fact]
+    public void LeaningIntoAStonesLaneHitsItASpeedUpInTheLaneSpeedsUpAndOvertakingChangesRank()
+    {
+        TestGame.Run(() =>
+        {
+            StartWith("\"gameLevel\":3");
+            TestGame.Active<MainPanel>().LevelOnClick();
+            // Held 300 to the right: a lean of +50 degrees, in the Right lane.
+            Hold(540);
+            Hold(840);
+            RideTo(0.505);
+            Assert.Equal(6, PlayerController.Instance.playerFollower.followSpeed);
+            Assert.False(RightStoneAtHalfway());
+            Assert.True(GameController.Instance.playerRank < 6);
+            // The game's P key puts a speed-up ahead; the rider steers into its lane (6 screen units a degree).
+            Input.SetKey(KeyCode.P, true);
+            Engine.Step(TestGame.Frame);
+            Input.SetKey(KeyCode.P, false);
+            Engine.Step(TestGame.Frame);
+            SplineFollower speedUp = Object.FindObjectsOfType<SpeedUp>().Select(u => u.GetComponent<SplineFollower>()).OrderBy(u => u.result.percent).Last();
+            Hold(540 + 6 * speedUp.motion.rotationOffset.z);
+            for (int i = 0; i < 300 && !PlayerController.Instance.IsSpeedAddState; i++)
+            {
+                Engine.Step(TestGame.Frame);
+            }
+            Assert.Equal(18, PlayerController.Instance.playerFollower.followSpeed);
         });
     }
 

@@ -375,8 +375,8 @@ public class AIController : MonoBehaviour
                 // returned above.
                 Debug.Log("e");
                 player.Knock(true, this);
-                StopCoroutine(KnockSpeedAdd());
-                StartCoroutine(KnockSpeedAdd());
+                StopCoroutine("KnockSpeedAdd");
+                StartCoroutine("KnockSpeedAdd");
             }
         }
         else if (tag == "Ai")
@@ -389,8 +389,8 @@ public class AIController : MonoBehaviour
             if (selfDis - otherDis > 0.25f)
             {
                 StartCoroutine(otherAI.KnockSpeedCut());
-                StopCoroutine(KnockSpeedAdd());
-                StartCoroutine(KnockSpeedAdd());
+                StopCoroutine("KnockSpeedAdd");
+                StartCoroutine("KnockSpeedAdd");
             }
         }
     }
@@ -516,8 +516,8 @@ public class AIController : MonoBehaviour
 
 IEnumerator KnockSpeedAdd()
     {
-        // Overlapping knock coroutines each clear beForwardOrBackKnock when they end, so the first
-        // one to end hands speed back to Follow.
+        // A new knock stops the running one first, so only the last clears beForwardOrBackKnock and
+        // hands speed back to Follow.
         beForwardOrBackKnock = true;
         Effect.SetActive(true);
         // Steps from 15 down to 12 by 0.5 every 0.13 s, which is six steps or about 0.78 s. The

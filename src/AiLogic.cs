@@ -72,9 +72,10 @@ public class AiLogic : MonoBehaviour
             if (follower.computer.CalculateLength(nppermnet, p, 1) > 3 &&NpcRank - GameController.Instance.playerRank < Random.Range(4, 6)  && !IsSuperSpeed)
             {
 
-                // Stopping the jump boost here means its end step never runs, so IsSuperSpeedB
-                // stays true and blocks further jumps.
+                // Stopping the jump boost here skips its end step, so IsSuperSpeedB is cleared
+                // here to let the rival jump again.
                 StopCoroutine("startSuperAdd2");
+                IsSuperSpeedB = false;
                 StartCoroutine("startSuperAdd");
 
             }

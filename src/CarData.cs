@@ -9,8 +9,8 @@ public class CarData : ICSVData<CarData>
         InitData("CarData");
     }
     /// <summary>
-    /// int.Parse and float.Parse throw on an empty or non-numeric cell. float.Parse also follows
-    /// the current culture's decimal separator.
+    /// int.Parse and float.Parse throw on an empty or non-numeric cell. float.Parse reads a dot as
+    /// the decimal separator whatever the device's culture.
     /// </summary>
     public int getSpeed(int id)
     {
@@ -19,7 +19,7 @@ public class CarData : ICSVData<CarData>
 
     public float getControl(int id)
     {
-        return float.Parse(GetProperty("control", id));
+        return float.Parse(GetProperty("control", id), System.Globalization.CultureInfo.InvariantCulture);
     }
 
     /// <summary>

@@ -43,8 +43,14 @@ public class CardItem : MonoBehaviour, IComparable
         price = (decimal)CardData.Instance.GetPrice(index);
         countText.text = Util.Format(price);
 
+        PlayerData.Instance.CardLevelChange -= CardLevelChange;
         PlayerData.Instance.CardLevelChange += CardLevelChange;
         CardLevelChange();
+    }
+
+    void OnDestroy()
+    {
+        PlayerData.Instance.CardLevelChange -= CardLevelChange;
     }
 
     void CardLevelChange()

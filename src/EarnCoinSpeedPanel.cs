@@ -10,7 +10,13 @@ public class EarnCoinSpeedPanel : BasePanel
     public override void Init()
     {
         EarnCoinSpeedTimeChange(PlayerData.Instance.EarnCoinSpeedTime);
+        PlayerData.Instance.EarnCoinSpeedTimeChange -= EarnCoinSpeedTimeChange;
         PlayerData.Instance.EarnCoinSpeedTimeChange += EarnCoinSpeedTimeChange;
+    }
+
+    void OnDestroy()
+    {
+        PlayerData.Instance.EarnCoinSpeedTimeChange -= EarnCoinSpeedTimeChange;
     }
 
     void EarnCoinSpeedTimeChange(float second)

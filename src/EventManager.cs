@@ -286,13 +286,13 @@ public class EventManager
     static void Trigger(string key, params object[] objlist)
     {
         // Dispatch is by argument count: Trigger<int>(key, 5) reaches only one-argument listeners
-        // on that key. The live list is iterated, so a handler that adds or removes a listener on
-        // the same key makes the foreach throw.
+        // on that key. A copy of the list is iterated, so a handler may add or remove a listener
+        // on the same key.
         List<Events> eventList = null;
         if (FuncDict.TryGetValue(key, out eventList))
         {
             int paramNum = objlist.Length;
-            foreach (var item in eventList)
+            foreach (var item in eventList.ToArray())
             {
                 if (item.ParamCount == paramNum)
                 {

@@ -59,10 +59,11 @@ public class GamePSPool : MonoBehaviour
 
         }
 
-        // Timers restart from zero, so a reused parameter object gets its full delay and lifetime
-        // again.
+        // Timers restart from zero, so a reused parameter object gets its full lifetime again; one
+        // that has already started (delayTime -1) starts again at once.
         psParam.recycleCountTime = 0;
         psParam.delayCountTime = 0;
+        psParam.delayTime = Mathf.Max(psParam.delayTime, 0);
 
 
         PSList.Add(psParam);

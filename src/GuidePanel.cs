@@ -157,6 +157,7 @@ public class GuidePanel : BasePanel
 
     void AfterUpgradeCar()
     {
+        EventManager.Remove("CombieNewCar", AfterUpgradeCar);
         //防止10秒出现多次引导
         if (PlayerData.Instance.IsFinshGuide)
         {

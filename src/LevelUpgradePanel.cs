@@ -60,6 +60,11 @@ public class LevelUpgradePanel : BasePanel
                 seatGO.transform.localPosition = new Vector3(0, -80, 0);
             }
 
+            if (coinCount > 0)
+            {
+                coinGO.transform.localPosition = new Vector3(0, -80, 0);
+            }
+
             if (jewelCount > 0)
             {
                 jewelGO.transform.localPosition = new Vector3(0, -80, 0);
@@ -74,7 +79,8 @@ public class LevelUpgradePanel : BasePanel
 
             if (coinCount > 0)
             {
-                coinGO.transform.localPosition = new Vector3(-120, -80, 0);
+                // With the seat on the left the coin takes the middle.
+                coinGO.transform.localPosition = new Vector3(seatCount > 0 ? 0 : -120, -80, 0);
             }
 
             if (jewelCount > 0)

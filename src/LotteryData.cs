@@ -20,7 +20,7 @@ public class LotteryData : ICSVData<LotteryData>
             lotteryItem.num = GetRewardNum(idList[i]);
             lotteryItem.weight = GetWeight(idList[i]);
             // float.Parse throws on an empty scale cell, which aborts construction.
-            lotteryItem.scale = float.Parse(GetScale(idList[i]));
+            lotteryItem.scale = float.Parse(GetScale(idList[i]), System.Globalization.CultureInfo.InvariantCulture);
             allLottery.Add(lotteryItem);
         }
     }

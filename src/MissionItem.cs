@@ -25,11 +25,18 @@ public class MissionItem : MonoBehaviour
 
     public void Init(int missionId)
     {
+        // The row refreshes whenever the event named after its id fires; a row given a new id
+        // stops listening for its old one.
+        EventManager.Remove("MissionCheck" + this.id, MissionCountChange);
         this.id = missionId;
-        // The row refreshes whenever the event named after its id fires.
         EventManager.Add("MissionCheck" + missionId, MissionCountChange);
 
         SetData();
+    }
+
+    void OnDestroy()
+    {
+        EventManager.Remove("MissionCheck" + this.id, MissionCountChange);
     }
 
     void MissionCountChange()

@@ -152,6 +152,7 @@ public class PlayerController : MonoBehaviour
         WaterSpeed = 13f;
         // These assignments override the Inspector values each time a race is set up.
         fallingSpeed = 2f;
+        initialFallingSpeed = fallingSpeed;
         fallingSpeedIncreaseCoef = 0.01f;
         balanceFlyTime = 1f;
         flyPercent = 0;
@@ -249,6 +250,7 @@ public class PlayerController : MonoBehaviour
         playerFollower.followSpeed = roadSpeed;
         transform.GetComponent<BoxCollider>().enabled = true;
         isFinish = false;
+        passFinishLine = false;
     }
 
     public void Reset()
@@ -354,8 +356,7 @@ public class PlayerController : MonoBehaviour
     {
         IsSpeedAddState = true;
         SpeedAdd.SetActive(true);
-        // The boost holds 18 for three seconds; overlapping pickups each clear the state when
-        // their own timer ends.
+        // The boost holds 18 for three seconds; a new pickup restarts it.
         playerFollower.followSpeed = 18;
         beForwardOrBackKnock = true;
         yield return new WaitForSeconds(3);
@@ -682,7 +683,8 @@ public class PlayerController : MonoBehaviour
         else if (tag == "Prop")
         {
             GameController.Instance.Vibrate(100);
-            StartCoroutine(PropAddSpeed());
+            StopCoroutine("PropAddSpeed");
+            StartCoroutine("PropAddSpeed");
             AudioManager.Instance.PlaySound(SoundName.SpeedUp);
         }
         else if (tag.Contains("Death_") && controlMode != ControlMode.None)

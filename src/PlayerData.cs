@@ -351,7 +351,7 @@ public class PlayerData : IJsonData<PlayerData>
         set
         {
             playerData.playerInfo.turnEarnCoinPercentTime = value;
-            TurnEarnCoinPercentTimeChange?.Invoke(1 + value);
+            TurnEarnCoinPercentTimeChange?.Invoke(value);
         }
     }
 

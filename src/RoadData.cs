@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 
 /// <summary>
@@ -33,7 +34,7 @@ public class RoadData : ICSVData<RoadData>
             string[] arr = stoneArr[i].Split('*');
             // Needs the StoneData singleton loaded, and an entry without '*' throws on arr[1].
             stoneData.posTypeArr = SingletonBase<StoneData>.Instance.GetPosArr(int.Parse(arr[0]));
-            stoneData.percent = float.Parse(arr[1]);
+            stoneData.percent = float.Parse(arr[1], CultureInfo.InvariantCulture);
             stoneDataList.Add(stoneData);
         }
         return stoneDataList;

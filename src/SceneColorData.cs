@@ -13,9 +13,13 @@ public class SceneColorData : ICSVData<SceneColorData>
     }
 
     public Color getColor(int id) {
-        Color result = Color.blue;
-        // Accepts HTML colour strings such as "#RRGGBB", "#RRGGBBAA" or colour names.
-        ColorUtility.TryParseHtmlString(GetProperty("Color", id), out result);
+        Color result;
+        // Accepts HTML colour strings such as "#RRGGBB", "#RRGGBBAA" or colour names; anything
+        // else gives blue.
+        if (!ColorUtility.TryParseHtmlString(GetProperty("Color", id), out result))
+        {
+            result = Color.blue;
+        }
         return result;
     }
 

@@ -179,7 +179,7 @@ public class SeatPanel : EventTrigger
         eIndex = GetPositionIndex(localPosition);
 
         seatItemList[sIndex].SetActive(false);
-        moveCar.gameObject.SetActive(false);
+        uiPool.Despawn(moveCar.transform);
 
         MainPanel.Instance.tipGO.SetActive(false);
         // Trash is checked before the same-seat and empty checks, so any car dropped there is

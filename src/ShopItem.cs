@@ -67,6 +67,14 @@ public class ShopItem : MonoBehaviour
         EventManager.Add("CarBuyCount" + index,CarBuyCountChange);
         EventManager.Add<int>("MaxCarIdChange",MaxCarIdChange);
     }
+
+    void OnDestroy()
+    {
+        PlayerData.Instance.MaxCarIdChange -= MaxCarIdChange;
+        PlayerData.Instance.BuyCarDiscountChange -= BuyCarDiscountChange;
+        EventManager.Remove("CarBuyCount" + index, CarBuyCountChange);
+        EventManager.Remove<int>("MaxCarIdChange", MaxCarIdChange);
+    }
     
     private void MaxCarIdChange(int maxCarId)
     {
@@ -137,13 +145,14 @@ public class ShopItem : MonoBehaviour
 
     private void SetCoinCount()
     {
+        discount.SetActive(false);
         if (buyType == BuyType.Coin)
         {
             iconImage.sprite = AtlasManager.Instance.GetSprite(AtlasType.UIAtlas, "money_shadow");
             iconImage.SetNativeSize();
             coinCost = GetCoinCount();
             countText.text = Util.Format(coinCost);
-            // The discount badge only switches on here. It is never hidden when the discount is 0.
+            // The discount badge shows only for a coin price with a discount.
             if (PlayerData.Instance.BuyCarDiscount > 0)
             {
                 discount.SetActive(true);

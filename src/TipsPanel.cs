@@ -71,6 +71,8 @@ public class TipsPanel : BasePanel
 
     public void ShowHintTips(int id)
     {
+        // Stops an earlier hint's sequence so it cannot flatten this one early.
+        hintTransform.DOKill();
         hintTransform.gameObject.SetActive(true);
         hintTransform.localScale = Vector3.one;
         //表格数据 
@@ -80,7 +82,7 @@ public class TipsPanel : BasePanel
         hintImg.SetNativeSize();
         // The scale is read from the table as text; float.Parse throws if that text is not a
         // number.
-        float scale = float.Parse(SingletonBase<HintData>.Instance.Get_scale(id));
+        float scale = float.Parse(SingletonBase<HintData>.Instance.Get_scale(id), System.Globalization.CultureInfo.InvariantCulture);
         hintImg.transform.localScale = new Vector3(scale,scale,scale);
 
         string hintStr = SingletonBase<HintData>.Instance.Get_text(id);
@@ -106,6 +108,7 @@ public class TipsPanel : BasePanel
 
         // Waits 3 seconds, then flattens the banner over 0.4 seconds.
         Sequence sequence = DOTween.Sequence();
+        sequence.SetTarget(hintTransform);
         sequence.AppendInterval(3f);
         sequence.Append(hintTransform.DOScaleY(0f, 0.4f));
     }

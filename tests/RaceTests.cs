@@ -81,10 +81,13 @@ public class RaceTests
     {
         TestGame.Run(() =>
         {
+            // on a device that writes decimals with a comma the road table still reads 0.32 and 0.67
+            System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
             StartWith("");
             TestGame.Active<MainPanel>().LevelOnClick();
             TestGame.Wait(1);
-            Assert.Equal(2, Object.FindObjectsOfType<Stone>().Length);
+            System.Globalization.CultureInfo.CurrentCulture = System.Globalization.CultureInfo.InvariantCulture;
+            Assert.Equal(new[] { 0.32, 0.67 }, Object.FindObjectsOfType<Stone>().Select(s => System.Math.Round(s.GetComponent<SplineFollower>().result.percent, 2)).OrderBy(p => p));
             Assert.Equal(0.005, PlayerPercent(), 3);
             TestGame.Wait(25);
             Assert.True(PlayerPercent() > 0.4);
@@ -144,6 +147,47 @@ public class RaceTests
     }
 
     [Fact]
+    public void RivalsFarBehindJumpUpAndOneWhoseShortBoostEndsMidJumpCanJumpAgain()
+    {
+        TestGame.Run(() =>
+        {
+            StartWith("");
+            TestGame.Active<MainPanel>().LevelOnClick();
+            TestGame.Wait(10);
+            SkipToEnd();
+            Engine.Step(TestGame.Frame);
+            // every rival has jumped to 3 to 5 units behind the player
+            AiLogic[] rivals = Object.FindObjectsOfType<AiLogic>();
+            Assert.All(rivals, ai => Assert.True(ai.IsSuperSpeedB && ai.follower.computer.CalculateLength(ai.follower.result.percent, PlayerPercent(), 1) < 5.1));
+            // the furthest one's short boost ends while the jump runs: a new short boost replaces the jump
+            AiLogic rival = rivals.OrderBy(ai => ai.follower.result.percent).First();
+            rival.IsSuperSpeed = false;
+            Engine.Step(TestGame.Frame);
+            Assert.True(rival.IsSuperSpeed);
+            Assert.False(rival.IsSuperSpeedB);
+        });
+    }
+
+    [Fact]
+    public void AStoneHitEffectPlayedAgainAfterItsRecycleIsPlacedAnew()
+    {
+        TestGame.Run(() =>
+        {
+            StartWith("");
+            GamePSParam param = new GamePSParam("Obstacle", 2f, null, 0f, new Vector3(1, 2, 3), Vector3.one, Vector3.zero);
+            GamePSPool.Instance.PlayPS(ref param);
+            TestGame.Wait(2.5f);
+            Assert.Null(param.psTrans);
+            param.m_pos = new Vector3(4, 5, 6);
+            GamePSPool.Instance.PlayPS(ref param);
+            Engine.Step(TestGame.Frame);
+            Assert.Equal(new Vector3(4, 5, 6), param.psTrans.localPosition);
+            TestGame.Wait(2.5f);
+            Assert.Null(param.psTrans);
+        });
+    }
+
+    [Fact]
     public void FirstRaceShowsThePlayGuideBeforeItStarts()
     {
         TestGame.Run(() =>
@@ -179,6 +223,21 @@ public class RaceTests
             TestGame.Active<MainPanel>().LevelOnClick();
             TestGame.Wait(1);
             Assert.Equal(0.005, PlayerPercent(), 3);
+            // this time the game's W key lifts the rider into a glide that turns right, past the line into the pool
+            TestGame.Wait(2);
+            SkipToEnd();
+            Input.SetKey(KeyCode.W, true);
+            Engine.Step(TestGame.Frame);
+            Input.SetKey(KeyCode.W, false);
+            Hold(540);
+            Hold(800);
+            for (int i = 0; i < 300 && !PlayerController.Instance.isFinish; i++)
+            {
+                Engine.Step(TestGame.Frame);
+            }
+            Input.SetMouseButton(0, false);
+            Assert.True(PlayerController.Instance.GetComponent<Rigidbody>().isKinematic);
+            Assert.Equal(3, PlayerData.Instance.GameLevel);
         });
     }
 
@@ -195,6 +254,7 @@ public class RaceTests
             TestGame.Wait(1);
             Assert.Null(TestGame.Active<RebornPanel>());
             Assert.Same(PlayerController.Instance.rotationCenter, PlayerController.Instance.transform.parent);
+            Assert.Equal(2f, PlayerController.Instance.fallingSpeed);
             double revivedAt = PlayerPercent();
             TestGame.Wait(1);
             Assert.True(PlayerPercent() > revivedAt);

@@ -81,7 +81,10 @@ public class ShopTests
         {
             StartWith("\"coin\":0");
             PlayerData.Instance.Exp += 30;
-            TestGame.Active<LevelUpgradePanel>().GetOnClick();
+            LevelUpgradePanel panel = TestGame.Active<LevelUpgradePanel>();
+            // below level 10 a seat, coins and jewels stand side by side
+            Assert.Equal(new[] { -120f, 0f, 120f }, new[] { panel.seatGO, panel.coinGO, panel.jewelGO }.Select(g => g.transform.localPosition.x));
+            panel.GetOnClick();
             Assert.Equal((2, 850m, 3), (PlayerData.Instance.PlayerLevel, PlayerData.Instance.Coin, PlayerData.Instance.Jewel));
             Assert.Equal(5, SeatPanel.Instance.GetComponentsInChildren<SeatItem>().Length);
             // the video doubles level 3's 1440 coins and 4 jewels

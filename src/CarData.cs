@@ -1,3 +1,4 @@
+using System.Globalization;
 using UnityEngine;
 
 /// <summary>
@@ -19,7 +20,7 @@ public class CarData : ICSVData<CarData>
 
     public float getControl(int id)
     {
-        return float.Parse(GetProperty("control", id), System.Globalization.CultureInfo.InvariantCulture);
+        return float.Parse(GetProperty("control", id), CultureInfo.InvariantCulture);
     }
 
     /// <summary>

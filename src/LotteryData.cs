@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 
 public class LotteryData : ICSVData<LotteryData>
@@ -20,7 +21,7 @@ public class LotteryData : ICSVData<LotteryData>
             lotteryItem.num = GetRewardNum(idList[i]);
             lotteryItem.weight = GetWeight(idList[i]);
             // float.Parse throws on an empty scale cell, which aborts construction.
-            lotteryItem.scale = float.Parse(GetScale(idList[i]), System.Globalization.CultureInfo.InvariantCulture);
+            lotteryItem.scale = float.Parse(GetScale(idList[i]), CultureInfo.InvariantCulture);
             allLottery.Add(lotteryItem);
         }
     }

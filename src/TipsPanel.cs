@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Linq;
 using DG.Tweening;
 using TMPro;
@@ -82,7 +83,7 @@ public class TipsPanel : BasePanel
         hintImg.SetNativeSize();
         // The scale is read from the table as text; float.Parse throws if that text is not a
         // number.
-        float scale = float.Parse(SingletonBase<HintData>.Instance.Get_scale(id), System.Globalization.CultureInfo.InvariantCulture);
+        float scale = float.Parse(SingletonBase<HintData>.Instance.Get_scale(id), CultureInfo.InvariantCulture);
         hintImg.transform.localScale = new Vector3(scale,scale,scale);
 
         string hintStr = SingletonBase<HintData>.Instance.Get_text(id);

@@ -83,10 +83,16 @@ public class RaceTests
         {
             // on a device that writes decimals with a comma the road table still reads 0.32 and 0.67
             System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
-            StartWith("");
-            TestGame.Active<MainPanel>().LevelOnClick();
-            TestGame.Wait(1);
-            System.Globalization.CultureInfo.CurrentCulture = System.Globalization.CultureInfo.InvariantCulture;
+            try
+            {
+                StartWith("");
+                TestGame.Active<MainPanel>().LevelOnClick();
+                TestGame.Wait(1);
+            }
+            finally
+            {
+                System.Globalization.CultureInfo.CurrentCulture = System.Globalization.CultureInfo.InvariantCulture;
+            }
             Assert.Equal(new[] { 0.32, 0.67 }, Object.FindObjectsOfType<Stone>().Select(s => System.Math.Round(s.GetComponent<SplineFollower>().result.percent, 2)).OrderBy(p => p));
             Assert.Equal(0.005, PlayerPercent(), 3);
             TestGame.Wait(25);

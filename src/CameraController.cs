@@ -115,8 +115,8 @@ public class CameraController : MonoBehaviour
     public void RunToCloseUp()
     {
         cameraState = CameraState.CloseUp;
-        // The game is frozen by timeScale 0, so the close-up turn only plays if the tween ignores
-        // timeScale.
+        // The caller, JumpInWater, sets the slow-motion timeScale right after this, so the
+        // close-up turn plays in scaled time.
         Time.timeScale = 0;
         transform.position = playerTran.position + new Vector3(followPos.x, followPos.y, 0);
 

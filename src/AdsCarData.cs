@@ -30,15 +30,15 @@ public class AdsCarData : ICSVData<AdsCarData>
     /// </summary>
     public List<int> GetRandomLevelList(int id)
     {
-        List<int> weight_list = new List<int>();
+        List<int> level_list = new List<int>();
         for (int i = 1; i <= 5; i++)
         {
-            int weight = GetPropertyToInt("random_level_0" + i, id);
-            if (weight != -1)
+            int level = GetPropertyToInt("random_level_0" + i, id);
+            if (level != -1)
             {
-                weight_list.Add(weight);
+                level_list.Add(level);
             }
         }
-        return weight_list;
+        return level_list;
     }
 }

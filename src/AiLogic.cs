@@ -18,7 +18,7 @@ public class AiLogic : MonoBehaviour
 
     public SplineFollower follower;
     public AIController aIController;
-    public AiBigState IsAI;
+    public AiBigState aiBigState;
     public AiSmallState aiSmallState;
     public TextMesh rankText;
     private int time;
@@ -48,28 +48,28 @@ public class AiLogic : MonoBehaviour
     {
         if (GameController.Instance.playerRank <= 4)
         {
-            double  p = GameController.Instance.followers[0].result.percent;
-            double nppermnet = follower.result.percent; 
+            double  playerPercent = GameController.Instance.followers[0].result.percent;
+            double rivalPercent = follower.result.percent; 
             // Jump only when the rival trails the player by more than 50 track units, ranks fewer
             // than 7 places behind, and no jump boost is already running.
-            if (  follower.computer.CalculateLength(nppermnet, p, 1) >50    &&   NpcRank - GameController.Instance.playerRank <7   &&   !IsSuperSpeedB  )
+            if (  follower.computer.CalculateLength(rivalPercent, playerPercent, 1) >50    &&   NpcRank - GameController.Instance.playerRank <7   &&   !IsSuperSpeedB  )
             {
 
                 follower.computer.CalculateLength(0, 1, 1);
                 // Target distance is the player's distance from the start minus 3 to 5 units, so
                 // the rival lands just behind the player, e.g. 400 - 4 = 396.
-                float dd = GameController.Instance.followers[0].computer.CalculateLength(0, GameController.Instance.followers[0].result.percent, 1) - Random.Range(3, 6);
-                float mm = follower.computer.CalculateLength(0, follower.result.percent, 1); ;
+                float targetDistance = GameController.Instance.followers[0].computer.CalculateLength(0, GameController.Instance.followers[0].result.percent, 1) - Random.Range(3, 6);
+                float rivalDistance = follower.computer.CalculateLength(0, follower.result.percent, 1);
 
                 StartCoroutine("startSuperAdd2");
-                // Move takes a signed distance along the spline, so dd - mm jumps the rival
-                // forward by exactly the gap to the target.
-                follower.Move((float)(dd- mm) );
+                // Move takes a signed distance along the spline, so targetDistance - rivalDistance
+                // jumps the rival forward by exactly the gap to the target.
+                follower.Move(targetDistance - rivalDistance);
                 
             }
             // The rank threshold is re-rolled each frame as 4 or 5, because the int Random.Range
             // excludes its upper bound.
-            if (follower.computer.CalculateLength(nppermnet, p, 1) > 3 &&NpcRank - GameController.Instance.playerRank < Random.Range(4, 6)  && !IsSuperSpeed)
+            if (follower.computer.CalculateLength(rivalPercent, playerPercent, 1) > 3 &&NpcRank - GameController.Instance.playerRank < Random.Range(4, 6)  && !IsSuperSpeed)
             {
 
                 // Stopping the jump boost here skips its end step, so IsSuperSpeedB is cleared

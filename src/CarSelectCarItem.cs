@@ -5,7 +5,7 @@ using TMPro;
 public class CarSelectCarItem : MonoBehaviour
 {
     public int carId = 1;//车id
-    public UnityEngine.UI.Image carImg;
+    public Image carImg;
     public Image blackCarImg;
     public TextMeshProUGUI lvTxt;
     public GameObject lockGO;
@@ -27,10 +27,10 @@ public class CarSelectCarItem : MonoBehaviour
         //文本
         lvTxt.text = "lv" + carId;
         //是否解锁
-        PlayerInfoParam playInfo = SingletonBase<PlayerData>.Instance.GetPlayerInfo();
+        PlayerInfoParam playerInfo = SingletonBase<PlayerData>.Instance.GetPlayerInfo();
 
         // With maxCarId 3, cars 4 and above are locked.
-        bool isLock = carId > playInfo.maxCarId;
+        bool isLock = carId > playerInfo.maxCarId;
         SetLock(isLock);
     }
 

@@ -97,7 +97,7 @@ public class EventManager
     /// Keys are created on first add, and a key's list is kept even after it empties. Adding the
     /// same delegate twice stores two entries, and it then fires twice.
     /// </summary>
-    static void Add(string key, object target, MethodInfo metod, int paramNum)
+    static void Add(string key, object target, MethodInfo method, int paramNum)
     {
         List<Events> eventList = null;
         if (!FuncDict.TryGetValue(key, out eventList))
@@ -106,12 +106,12 @@ public class EventManager
             FuncDict[key] = eventList;
         }
 
-        Events temp;
-        temp.info = metod;
-        temp.Target = target;
-        temp.ParamCount = paramNum;
+        Events listener;
+        listener.info = method;
+        listener.Target = target;
+        listener.ParamCount = paramNum;
 
-        FuncDict[key].Add(temp);
+        FuncDict[key].Add(listener);
     }
 
 
@@ -274,8 +274,8 @@ public class EventManager
     /// <param name="t4"></param>
     public static void Trigger<T1, T2, T3, T4>(string key, T1 t1, T2 t2, T3 t3, T4 t4)
     {
-        object[] ojbList = { t1, t2, t3, t4 };
-        Trigger(key, ojbList);
+        object[] objList = { t1, t2, t3, t4 };
+        Trigger(key, objList);
     }
 
     /// <summary>

@@ -25,15 +25,15 @@ public class FreeCarData : ICSVData<FreeCarData>
     public List<int> GetRandomLevelList(int id)
     {
         // Runs the same scan over random_level_01 to random_level_05.
-        List<int> weight_list = new List<int>();
+        List<int> level_list = new List<int>();
         for (int i = 1; i <= 5; i++)
         {
-            int weight = GetPropertyToInt("random_level_0" + i, id);
-            if (weight != -1)
+            int level = GetPropertyToInt("random_level_0" + i, id);
+            if (level != -1)
             {
-                weight_list.Add(weight);
+                level_list.Add(level);
             }
         }
-        return weight_list;
+        return level_list;
     }
 }

@@ -22,7 +22,7 @@ public class GamePlayGuidePanel : BasePanel
     {
         base.Show();
         showTime = 3;
-        startCT = 10;
+        autoStartTime = 10;
         ismove = true;
         // Loops forever; only DOTween.KillAll in StartGameOnClick stops it.
         finger.transform.DOMove(new Vector3(255, -165, 0), 1).SetLoops(-1, LoopType.Yoyo);
@@ -35,7 +35,7 @@ public class GamePlayGuidePanel : BasePanel
     }
 
     float showTime = 3;
-    float startCT = 10;
+    float autoStartTime = 10;
 
     /// <summary>
     /// The start button appears after 3 seconds, and the game starts on its own after 10 if nobody
@@ -52,10 +52,10 @@ public class GamePlayGuidePanel : BasePanel
                 startGameBtn.SetActive(true);
             }
         }
-        if (startCT > 0) 
+        if (autoStartTime > 0) 
         {
-            startCT -= Time.deltaTime;
-            if (startCT <= 0)
+            autoStartTime -= Time.deltaTime;
+            if (autoStartTime <= 0)
             {
                 StartGameOnClick();
             }

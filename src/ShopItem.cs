@@ -117,16 +117,16 @@ public class ShopItem : MonoBehaviour
     void VideoTimeChange()
     {
         // Time since the last free-car ad, in the units of TimeTool.DateTimeToTimestamp.
-        long day = TimeTool.DateTimeToTimestamp(DateTime.Now) - PlayerData.Instance.VideoFreeCarGetTS;
+        long elapsed = TimeTool.DateTimeToTimestamp(DateTime.Now) - PlayerData.Instance.VideoFreeCarGetTS;
         // During the 180-unit cooldown, the bonus car can only be bought with coins, and the main
         // panel is given the time remaining.
-        if (day < 180)
+        if (elapsed < 180)
         {
             btnBuy.SetActive(true);
             btnVideo.SetActive(false);
             buyType = BuyType.Coin;
             SetCoinCount();
-            MainPanel.Instance.InvokeShopTip(180 - day);
+            MainPanel.Instance.InvokeShopTip(180 - elapsed);
         }
         else
         {
@@ -165,12 +165,12 @@ public class ShopItem : MonoBehaviour
     {
         //当前购买下一辆车价格
         //（基础售价* 增长倍数^已购买的台数）* （1 - 卡片降低比例）
-        decimal cost1 = CarData.Instance.GetBuyGold(index);
+        decimal baseCost = CarData.Instance.GetBuyGold(index);
         float growth = CarData.Instance.GetAddGold(index);
         int buyCount =  PlayerData.Instance.GetBuyCount(index);
         // Price is base × growth^bought × (1 - discount). For example, base 100, growth 1.2, 2
         // bought and a 0.1 discount gives 100 × 1.44 × 0.9 = 129.6.
-        return cost1 * (decimal)Mathf.Pow(growth, buyCount) * (decimal)(1 - PlayerData.Instance.BuyCarDiscount);
+        return baseCost * (decimal)Mathf.Pow(growth, buyCount) * (decimal)(1 - PlayerData.Instance.BuyCarDiscount);
     }
     #region UI事件
     

@@ -12,7 +12,7 @@ public class TicketPanel : BasePanel
     //钻石价格
     private int costJewel = 10;
     //检查进入游戏
-    bool isStarGame = false;
+    bool isStartGame = false;
 
     public override void Init()
     {
@@ -23,7 +23,7 @@ public class TicketPanel : BasePanel
     public override void Show()
     {
         base.Show();
-        isStarGame = false;
+        isStartGame = false;
     }
 
     /// <summary>
@@ -34,7 +34,7 @@ public class TicketPanel : BasePanel
         var playerInfo = SingletonBase<PlayerData>.Instance.GetPlayerInfo();
         if (!Util.IsSameDay(System.DateTime.Now, TimeTool.TimestampToDateTime(playerInfo.lastRefreshTicketTS+"")))
         {
-            SingletonBase<PlayerData>.Instance.TicketCount = 3;
+            SingletonBase<PlayerData>.Instance.TicketCount = PlayerData.MaxTicketCount;
             playerInfo.lastRefreshTicketTS = TimeTool.DateTimeToTimestamp(System.DateTime.Now);
         }
     }
@@ -55,9 +55,9 @@ public class TicketPanel : BasePanel
             return;
         }
 
-        // isStarGame is cleared in Show and blocks a second start while this panel is still
+        // isStartGame is cleared in Show and blocks a second start while this panel is still
         // reachable. The gem check runs first, so the shortage tip can still appear.
-        if (isStarGame)//如果已经进入游戏不处理
+        if (isStartGame)//如果已经进入游戏不处理
         {
             return;
         }
@@ -68,7 +68,7 @@ public class TicketPanel : BasePanel
         MonoSingletonBase<UIManager>.Instance.HidePanel();
         MainPanel.Instance.DistanceGameOnClick();
         AudioManager.Instance.PlaySound(SoundName.GetAward);
-        isStarGame = true;
+        isStartGame = true;
 
     }
 
@@ -94,18 +94,18 @@ public class TicketPanel : BasePanel
 
     /// <summary>
     /// Same grant and game start as buying, without the gem cost. It is guarded by the same
-    /// isStarGame flag.
+    /// isStartGame flag.
     /// </summary>
     public void AdSuccess()
     {
-        if (isStarGame)//如果已经进入游戏不处理
+        if (isStartGame)//如果已经进入游戏不处理
         {
             return;
         }
         SingletonBase<PlayerData>.Instance.TicketCount += 1;
         MonoSingletonBase<UIManager>.Instance.HidePanel();
         MainPanel.Instance.DistanceGameOnClick();
-        isStarGame = true;
+        isStartGame = true;
     }
 
 }

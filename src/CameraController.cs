@@ -24,7 +24,7 @@ public class CameraController : MonoBehaviour
     private Transform cameraTran;
 
     private Transform playerTran;
-    private Transform playerFollowerTran;
+    private Transform cameraFollowerTran;
     private float smoothTimeCount = 0;
 
     private CameraState cameraState = CameraState.None;
@@ -51,7 +51,7 @@ public class CameraController : MonoBehaviour
         cameraFollower.followSpeed = 0;
         cameraState = CameraState.FollowRun;
         playerTran = PlayerController.Instance.transform;
-        playerFollowerTran = cameraFollower.transform;
+        cameraFollowerTran = cameraFollower.transform;
         cameraState = CameraState.FollowRun;
 
         cameraTran.localPosition = followPos;
@@ -74,8 +74,8 @@ public class CameraController : MonoBehaviour
             // The camera's own follower is moved to the player's percent each frame, so the rig
             // follows the road instead of the player's sideways slide.
             cameraFollower.SetPercent(playerFollower.result.percent);
-            transform.position = playerFollowerTran.position;
-            transform.eulerAngles = playerFollowerTran.eulerAngles;
+            transform.position = cameraFollowerTran.position;
+            transform.eulerAngles = cameraFollowerTran.eulerAngles;
         }
         if (cameraState == CameraState.FollowFly)
         {

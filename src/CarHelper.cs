@@ -46,10 +46,10 @@ public class CarHelper : SingletonBase<CarHelper>
     public decimal GetOfflineReward(int offlineTime)
     {
         decimal offlineReward = 0;
-        //以小时为单位
-        int hourIndex = offlineTime / 60;
-        //每小时赚的钱
-        decimal perHour = GetCarEarnPerSecond() * 60;
+        //以分钟为单位
+        int minuteIndex = offlineTime / 60;
+        //每分钟赚的钱
+        decimal perMinute = GetCarEarnPerSecond() * 60;
         List<OfflineReward> offlineRewardList = SingletonBase<OfflineRewardData>.Instance.GetOfflineRewardList();
         for (int i = 0; i < offlineRewardList.Count; i++)
         {
@@ -59,27 +59,27 @@ public class CarHelper : SingletonBase<CarHelper>
             float multiple = curData.multiple;
             // Tiers are assumed ascending; the loop stops at the first tier whose start has not
             // been passed.
-            if (hourIndex <= minTime)
+            if (minuteIndex <= minTime)
             {
                 break;
             }
 
-            float offlineHourPart = 0;
+            float offlineMinutePart = 0;
             //当前位置大于等于最大值
-            if (hourIndex >= maxTime)
+            if (minuteIndex >= maxTime)
             {
                 // A fully passed tier adds its whole span and a partial tier adds only the part
                 // reached. For example, an index of 5 with tier 2 to 8 adds 3.
-                offlineHourPart = maxTime - minTime;
+                offlineMinutePart = maxTime - minTime;
             }
             else
             {
-                offlineHourPart = hourIndex - minTime;
+                offlineMinutePart = minuteIndex - minTime;
             }
 
             // Each span is paid at the same base rate times that tier's multiplier, and the
             // results are summed.
-            decimal multipleRewardPart = perHour * (decimal)offlineHourPart * (decimal)multiple;
+            decimal multipleRewardPart = perMinute * (decimal)offlineMinutePart * (decimal)multiple;
             offlineReward += multipleRewardPart;
         }
 

@@ -9,7 +9,7 @@ public class RoadController : MonoBehaviour
     public static RoadController Instance;
     SplineComputer splineComputer;
     List<StoneStructData> stoneList;
-    private int time;
+    private int missCount;
     private void Awake()
     {
         Instance = this;
@@ -102,21 +102,21 @@ public class RoadController : MonoBehaviour
     bool GaiLv()
     {
         //上一次上车了
-        if (time == 1)
+        if (missCount == 1)
         {
-            time = 0;
+            missCount = 0;
             return true;
         }
         //这次上车了
         if (Random.Range(0, 2) == 0)
         {
-            time = 0;
+            missCount = 0;
             return true;
         }
         //这次没上车
         else
         {
-            time = 1;
+            missCount = 1;
             return false;
         }
     }

@@ -338,7 +338,7 @@ public class SeatPanel : EventTrigger
     void JudgeDropFreeCar()
     {
         // Integer division happens before rounding, so a gap of 95 gives 4 boxes.
-        int getCarNumber = Mathf.RoundToInt((float)((int)(TimeTool.DateTimeToTimestamp(DateTime.Now) - SingletonBase<PlayerData>.Instance.OfflineTS) / 20));
+        int getCarNumber = Mathf.RoundToInt((int)(TimeTool.DateTimeToTimestamp(DateTime.Now) - SingletonBase<PlayerData>.Instance.OfflineTS) / 20);
         DropFreeCar(getCarNumber, CarBoxType.Free);
     }
 
@@ -517,15 +517,15 @@ public class SeatPanel : EventTrigger
                 int unLockCarId = SingletonBase<CarData>.Instance.GetUnLockBuyGoldLevel(SingletonBase<PlayerData>.Instance.MaxCarId);
                 int curCarId = seatParamList[seatIndex].carId;
                 // The gap in ids. For example, unlock id 15 minus a bought 12 gives 3.
-                int cost = unLockCarId - curCarId;
-                if(cost == 0)
+                int idGap = unLockCarId - curCarId;
+                if(idGap == 0)
                 {
                     return;
                 }
 
                 // Range(0, 10000) returns 0 to 9999, so GetChance is in hundredths of a percent.
                 // For example, 2500 means 25%.
-                if (cost <= 5 && UnityEngine.Random.Range(0, 10000) < SingletonBase<FreeCarLevelUpData>.Instance.GetChance(cost))
+                if (idGap <= 5 && UnityEngine.Random.Range(0, 10000) < SingletonBase<FreeCarLevelUpData>.Instance.GetChance(idGap))
                 {
                     FreeCarLevelUpPanel.Instance.SetData(curCarId, unLockCarId, seatIndex);
                     MonoSingletonBase<UIManager>.Instance.ShowPanel(PanelType.FreeCarLevelUpPanel);

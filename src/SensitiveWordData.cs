@@ -11,8 +11,8 @@ public class SensitiveWordData : ICSVData<SensitiveWordData>
     /// </summary>
     public bool isVaild(string curName)
     {
-        var num = GetDataRow();
-        for (int i = 1; i <= num; i++)
+        var rowCount = GetDataRow();
+        for (int i = 1; i <= rowCount; i++)
         {
             if (curName == GetProperty("Name", i))
                 return false;

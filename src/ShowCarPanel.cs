@@ -12,7 +12,7 @@ public class ShowCarPanel : MonoBehaviour
     public Transform aoteManContainer;
     public Transform platformTranform;
     public Transform effectTransform;
-    Transform animalTran;
+    Transform carTran;
 
     int aotemanId = -1;
     /// <summary>
@@ -73,19 +73,19 @@ public class ShowCarPanel : MonoBehaviour
     public void RefreshCarModel(int carId)
     {
         this.carId = carId;
-        if (animalTran != null)
+        if (carTran != null)
         {
             // The old model goes back to the pool before the new one is spawned.
-            itemPool.Despawn(animalTran);
+            itemPool.Despawn(carTran);
         }
 
         string name = SingletonBase<CarData>.Instance.GetName(this.carId.ToString());
-        animalTran = itemPool.Spawn(name);
-        animalTran.SetParent(carContainer);
-        animalTran.localPosition = Vector3.zero;
-        animalTran.localScale = Vector3.one;
-        animalTran.localRotation = Quaternion.identity;
-        animator = animalTran.GetComponent<AnimatorManager>();
+        carTran = itemPool.Spawn(name);
+        carTran.SetParent(carContainer);
+        carTran.localPosition = Vector3.zero;
+        carTran.localScale = Vector3.one;
+        carTran.localRotation = Quaternion.identity;
+        animator = carTran.GetComponent<AnimatorManager>();
         animator.Init();
     }
 

@@ -504,11 +504,11 @@ public class AIController : MonoBehaviour
         transform.localEulerAngles = Vector3.zero;
         
         //瞬移到玩家身后（直接改变了percent）
-        float playerDis = (float)PlayerController.Instance.playerFollower.computer.CalculateLength(0.0, PlayerController.Instance.playerFollower.result.percent) - 40;
+        float targetDis = (float)PlayerController.Instance.playerFollower.computer.CalculateLength(0.0, PlayerController.Instance.playerFollower.result.percent) - 40;
         float aiDis = (float)follower.computer.CalculateLength(0.0, follower.result.percent);
         // Move takes the signed difference, which puts the rival 40 units behind the player along
         // the spline.
-        follower.Move(playerDis - aiDis);
+        follower.Move(targetDis - aiDis);
 
     // Cleared last so Follow resumes only after the reposition.
     beForwardOrBackKnock = false;

@@ -40,7 +40,7 @@ public class AIManager : MonoBehaviour
 
         // One name is drawn per child, so NpcNameList[i] lines up with rival i and with
         // followers[i + 1] in GameController.
-        NpcNameList = SingletonBase<PlayerNameData>.Instance.getNameArr(transform.childCount);
+        NpcNameList = SingletonBase<PlayerNameData>.Instance.getNameList(transform.childCount);
 
         for(int i = 0; i < transform.childCount; i++)
         {
@@ -63,10 +63,10 @@ public class AIManager : MonoBehaviour
 
             aiController.nameText.text = NpcNameList[i];
             //设置npc rotationOffset;
-            float tempV = Random.Range(-50, 50);
-            Vector3 tempRotationV = aiController.follower.motion.rotationOffset;
-            tempRotationV.z = tempV;
-            aiController.follower.motion.rotationOffset = tempRotationV;
+            float offsetZ = Random.Range(-50, 50);
+            Vector3 rotationOffset = aiController.follower.motion.rotationOffset;
+            rotationOffset.z = offsetZ;
+            aiController.follower.motion.rotationOffset = rotationOffset;
         }    
     }
     public void Run()
@@ -119,8 +119,7 @@ public class AIManager : MonoBehaviour
         {
 
             // Always places rivals behind the player, between 1% and 0.2% of track back.
-            float tempPercent = Random.Range(currentPercent - 0.01f, currentPercent - 0.002f);
-            aIControllers[i].SetPercent(tempPercent);
+            aIControllers[i].SetPercent(Random.Range(currentPercent - 0.01f, currentPercent - 0.002f));
             aIControllers[i].canFollow = true;
             aIControllers[i].follower.autoFollow = true;
 

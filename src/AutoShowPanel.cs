@@ -54,8 +54,8 @@ public class AutoShowPanel : MonoSingletonBase<AutoShowPanel>
     bool CheckSignInPanel()
     {
         var lastSignTS = SingletonBase<PlayerData>.Instance.GetPlayerInfo().lastDailySignTS;
-        var res = Util.IsSameDay(DateTime.Now, TimeTool.TimestampToDateTime(lastSignTS+""));
-        if (!res)
+        var hasSign = Util.IsSameDay(DateTime.Now, TimeTool.TimestampToDateTime(lastSignTS+""));
+        if (!hasSign)
         {
             showPanelActionList.Add(() => {
                 MonoSingletonBase<UIManager>.Instance.ShowPanel(PanelType.SignInPanel);

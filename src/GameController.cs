@@ -181,17 +181,17 @@ public class GameController : MonoBehaviour
         {
             if (m == 0)
             {
-                PlayerInfo player1 = new PlayerInfo { PlayerName = SingletonBase<PlayerData>.Instance.UserName, PlayerPercent = followers[0].result.percent,
+                PlayerInfo player = new PlayerInfo { PlayerName = SingletonBase<PlayerData>.Instance.UserName, PlayerPercent = followers[0].result.percent,
                     PlayerTypeEnum = EnumPlayerType.Player, PlayerTransform = followers[0].transform };
-                NPCAndPlayerRankList.Add(player1);
+                NPCAndPlayerRankList.Add(player);
 
             }
             else {
                 // Rival names come from NpcNameList by position, matching followers[m].
-                PlayerInfo player = new PlayerInfo {PlayerName= AIManager.Instance.NpcNameList[m-1],  PlayerPercent = followers[m].result.percent,
+                PlayerInfo npc = new PlayerInfo {PlayerName= AIManager.Instance.NpcNameList[m-1],  PlayerPercent = followers[m].result.percent,
                     PlayerTypeEnum = EnumPlayerType.NPC, PlayerTransform=followers[m].transform };
 
-                NPCAndPlayerRankList.Add(player);
+                NPCAndPlayerRankList.Add(npc);
             }
         
         }
@@ -217,28 +217,28 @@ public class GameController : MonoBehaviour
         {
             if (m == 0)
             {
-                PlayerInfo player1 = new PlayerInfo
+                PlayerInfo player = new PlayerInfo
                 {
                     PlayerName = SingletonBase<PlayerData>.Instance.UserName,
                     PlayerPercent = 0.999f,
                     PlayerTypeEnum = EnumPlayerType.Player,
                     PlayerTransform = followers[0].transform
                 };
-                NPCAndPlayerRankList.Add(player1);
+                NPCAndPlayerRankList.Add(player);
 
             }
             else
             {
-                PlayerInfo player = new PlayerInfo
+                PlayerInfo npc = new PlayerInfo
                 {
                     PlayerName = AIManager.Instance.NpcNameList[m - 1],
                     PlayerPercent = followers[m].result.percent,
                     PlayerTypeEnum = EnumPlayerType.NPC,
                     PlayerTransform = followers[m].transform
                 };
-                Debug.Log(m + "~~~~~~~~~~~~~~~~~" + player.PlayerPercent);
+                Debug.Log(m + "~~~~~~~~~~~~~~~~~" + npc.PlayerPercent);
 
-                NPCAndPlayerRankList.Add(player);
+                NPCAndPlayerRankList.Add(npc);
             }
 
         }

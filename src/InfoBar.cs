@@ -49,15 +49,15 @@ public class InfoBar : MonoBehaviour
 
     public void PlayGetJewelAnimation(Vector3 pos)
     {
-        int index = 8;
-        float radiu = 50.0f;
+        int count = 8;
+        float radius = 50.0f;
 
-        for (int i = 0; i < index; i++)
+        for (int i = 0; i < count; i++)
         {
             Transform jewelTran = pool.Spawn("JewelIcon");
             jewelTran.SetParent(transform);
-            Vector3 tragetPos = pos + new Vector3(Random.Range(-radiu, radiu), Random.Range(-radiu, radiu), 0.0f);
-            jewelTran.position = tragetPos;
+            Vector3 targetPos = pos + new Vector3(Random.Range(-radius, radius), Random.Range(-radius, radius), 0.0f);
+            jewelTran.position = targetPos;
             jewelTran.localScale = Vector3.zero;
             
             Sequence animationSeq = DOTween.Sequence();
@@ -79,23 +79,23 @@ public class InfoBar : MonoBehaviour
 
     public void PlayGetCoinAnimation(Vector3 pos)
     {
-        int index = 8;
-        float radiu = 50.0f;
+        int count = 8;
+        float radius = 50.0f;
 
-        for (int i = 0; i < index; i++)
+        for (int i = 0; i < count; i++)
         {
-            Transform jewelTran = pool.Spawn("CoinIcon");
-            jewelTran.SetParent(transform);
-            Vector3 tragetPos = pos + new Vector3(Random.Range(-radiu, radiu), Random.Range(-radiu, radiu), 0.0f);
-            jewelTran.position = tragetPos;
-            jewelTran.localScale = Vector3.zero;
+            Transform coinTran = pool.Spawn("CoinIcon");
+            coinTran.SetParent(transform);
+            Vector3 targetPos = pos + new Vector3(Random.Range(-radius, radius), Random.Range(-radius, radius), 0.0f);
+            coinTran.position = targetPos;
+            coinTran.localScale = Vector3.zero;
 
             Sequence animationSeq = DOTween.Sequence();
-            animationSeq.Append(jewelTran.DOScale(1.0f, Random.Range(0.2f, 0.5f)));
-            animationSeq.Append(jewelTran.DOMove(coinTransfrom.position, 0.4f));
+            animationSeq.Append(coinTran.DOScale(1.0f, Random.Range(0.2f, 0.5f)));
+            animationSeq.Append(coinTran.DOMove(coinTransfrom.position, 0.4f));
             animationSeq.OnComplete(() => {
-                pool.Despawn(jewelTran);
-                jewelTran.SetParent(pool.transform);
+                pool.Despawn(coinTran);
+                coinTran.SetParent(pool.transform);
             });
         }
 

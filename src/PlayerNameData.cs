@@ -10,7 +10,7 @@ public class PlayerNameData : ICSVData<PlayerNameData>
         InitData("PlayerNameData");
     }
 
-    public List<string> getNameArr(int count)
+    public List<string> getNameList(int count)
     {
         List<string> nameList = new List<string>();
         for (int i = 0; i < count; i++)
@@ -18,7 +18,7 @@ public class PlayerNameData : ICSVData<PlayerNameData>
             // Unity's int Random.Range excludes its max, so r runs from 0 to DataRow - 2.
             int r = UnityEngine.Random.Range(0, DataRow - 1);
             string name = GetProperty("PlayerName", r);
-            bool isAdd = false;
+            bool isDuplicate = false;
             for (int j = 0; j < nameList.Count; j++)
             {
                 if (nameList[j] == name)
@@ -26,11 +26,11 @@ public class PlayerNameData : ICSVData<PlayerNameData>
                     // A duplicate name steps i back so another name is drawn, and the result holds
                     // count distinct names.
                     i--;
-                    isAdd = true;
+                    isDuplicate = true;
                     continue;
                 }
             }
-            if (!isAdd)
+            if (!isDuplicate)
             {
                 nameList.Add(name);
             }
@@ -40,9 +40,9 @@ public class PlayerNameData : ICSVData<PlayerNameData>
 
     public string getRandomName()
     {
-        var colums = GetDataRow();
-        // The max is excluded, so ids run from 1 to colums - 1.
-        return GetProperty("PlayerName", UnityEngine.Random.Range(1, colums));
+        var rowCount = GetDataRow();
+        // The max is excluded, so ids run from 1 to rowCount - 1.
+        return GetProperty("PlayerName", UnityEngine.Random.Range(1, rowCount));
     }
 
 }

@@ -15,8 +15,8 @@ public class TimeTool
         DateTime startTime = TimeZone.CurrentTimeZone.ToLocalTime(new DateTime(1970, 1, 1));
         // Adding seven zeros turns seconds into 100 ns ticks, e.g. "60" becomes 600000000 ticks,
         // which is 60 s. Input that is not whole digits throws a FormatException.
-        long lTime = long.Parse(timeStamp + "0000000");
-        TimeSpan toNow = new TimeSpan(lTime); //这个时间格式为本地时间
+        long ticks = long.Parse(timeStamp + "0000000");
+        TimeSpan toNow = new TimeSpan(ticks); //这个时间格式为本地时间
         return startTime.Add(toNow); //返回本地时间
     }
 

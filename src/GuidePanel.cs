@@ -68,21 +68,21 @@ public class GuidePanel : BasePanel
     /// </summary>
     GameObject CloneGameObject(Transform t)
     {
-        GameObject obj = Instantiate(t.gameObject);
-        obj.transform.SetParent(cloneContainer);
-        obj.transform.position = t.position;
-        obj.transform.localScale = t.localScale;
-        obj.transform.eulerAngles = t.eulerAngles;
-        Button[] btnArray = obj.GetComponentsInChildren<Button>();
+        GameObject clone = Instantiate(t.gameObject);
+        clone.transform.SetParent(cloneContainer);
+        clone.transform.position = t.position;
+        clone.transform.localScale = t.localScale;
+        clone.transform.eulerAngles = t.eulerAngles;
+        Button[] btnArray = clone.GetComponentsInChildren<Button>();
         foreach (var btn in btnArray)
         {
             Destroy(btn);
         }
 
         clickArea.gameObject.SetActive(true);
-        clickArea.sizeDelta = obj.GetComponent<RectTransform>().sizeDelta;
-        clickArea.transform.position = obj.transform.position;
-        return obj;
+        clickArea.sizeDelta = clone.GetComponent<RectTransform>().sizeDelta;
+        clickArea.transform.position = clone.transform.position;
+        return clone;
     }
 
     void FirstEnterGameGuide()
@@ -128,8 +128,8 @@ public class GuidePanel : BasePanel
         dialogText.text = LanguageData.Instance.GetText("DragCar");
         dialogText.transform.localPosition = new Vector3(0, -390);
 
-        Vector3 pos1 = Vector3.zero;
-        Vector3 pos2 = Vector3.zero;
+        Vector3 startPos = Vector3.zero;
+        Vector3 targetPos = Vector3.zero;
         var list = SeatPanel.Instance.seatItemList;
         for (int i = 0; i < list.Count; i++)
         {
@@ -137,20 +137,20 @@ public class GuidePanel : BasePanel
             {
                 // The first seat with a car is the drag start and the last one is the target; a
                 // car placed exactly at the world origin would be taken as unset.
-                if (pos1 == Vector3.zero)
+                if (startPos == Vector3.zero)
                 {
-                    pos1 = list[i].transform.position + new Vector3(0, -50, 0);
+                    startPos = list[i].transform.position + new Vector3(0, -50, 0);
                 }
                 else
                 {
-                    pos2 = list[i].transform.position + new Vector3(0, -50, 0);
+                    targetPos = list[i].transform.position + new Vector3(0, -50, 0);
                 }
             }
         }
         finger.localEulerAngles = Vector3.zero;
         finger.DOKill();
-        finger.position = pos1;
-        finger.DOMove(pos2, 0.5f).SetLoops(-1, LoopType.Yoyo);
+        finger.position = startPos;
+        finger.DOMove(targetPos, 0.5f).SetLoops(-1, LoopType.Yoyo);
 
         Invoke("AfterUpgradeCar", 10);
     }

@@ -48,11 +48,11 @@ public class MissionPanel : BasePanel
     void CheckRedPoint()
     {
         // Each tip dot follows its own page: the achievement tip reflects achievementPage and the
-        // mission tip reflects missionPage, whatever the local names say.
-        bool mission = achievementPage.HasCanGet();
-        bool achievement = missionPage.HasCanGet();
-        achievementTip.SetActive(mission);
-        missionTip.SetActive(achievement);
+        // mission tip reflects missionPage.
+        bool achievement = achievementPage.HasCanGet();
+        bool mission = missionPage.HasCanGet();
+        achievementTip.SetActive(achievement);
+        missionTip.SetActive(mission);
         // The panel-level red point stays on while either page has something to collect, and is
         // removed only when both have nothing.
         if (mission | achievement)

@@ -91,11 +91,11 @@ public class PlayerController : MonoBehaviour
     {
         // The actor prefab name is looked up from the selected car id, so the id must exist in
         // CarData.
-        string css = SingletonBase<CarData>.Instance.GetName((SingletonBase<PlayerData>.Instance.CurGameCarId).ToString());
+        string actorName = SingletonBase<CarData>.Instance.GetName(SingletonBase<PlayerData>.Instance.CurGameCarId.ToString());
         itemPool = PoolManager.Pools["ItemPool"];
-        actorTran = itemPool.Spawn(css, transform);
+        actorTran = itemPool.Spawn(actorName, transform);
         float localY = 0;
-        Vector3 crPos = Vector3.zero;
+        Vector3 crownPos = Vector3.zero;
 
         // Car ids run in blocks of ten per rarity: ids 1-10 give 0, 11-20 give 1; ids past 50
         // match no case and keep the zero offsets.
@@ -104,23 +104,23 @@ public class PlayerController : MonoBehaviour
         {
             case 0:
                 localY = -0.02f;
-                crPos = new Vector3(0f, 0.14f, 0f);
+                crownPos = new Vector3(0f, 0.14f, 0f);
                 break;
             case 1:
                 localY = 0f;
-                crPos = new Vector3(0f, 0.17f, 0f);
+                crownPos = new Vector3(0f, 0.17f, 0f);
                 break;
             case 2:
                 localY = -0.02f;
-                crPos = new Vector3(0f, 0.11f, 0.06f);
+                crownPos = new Vector3(0f, 0.11f, 0.06f);
                 break;
             case 3:
                 localY = 0f;
-                crPos = new Vector3(0f, 0.16f, 0.01f);
+                crownPos = new Vector3(0f, 0.16f, 0.01f);
                 break;
             case 4:
                 localY = -0.03f;
-                crPos = new Vector3(0f, 0.16f, 0f);
+                crownPos = new Vector3(0f, 0.16f, 0f);
                 break;
         }
         actorTran.localPosition = new Vector3(0, localY, 0);
@@ -159,14 +159,14 @@ public class PlayerController : MonoBehaviour
         initialPercent = 0.005f;
         nameText.text = SingletonBase<PlayerData>.Instance.UserName;
         //Crown
-        Transform cwTran = itemPool.Spawn("Crown", transform);
-        cwTran.name = "Crown";
-        cwTran.localPosition = crPos;
-        cwTran.localEulerAngles = Vector3.zero;
-        cwTran.localScale = Vector3.one * 0.75f;
-        cwTran.gameObject.SetActive(false);
+        Transform crownTran = itemPool.Spawn("Crown", transform);
+        crownTran.name = "Crown";
+        crownTran.localPosition = crownPos;
+        crownTran.localEulerAngles = Vector3.zero;
+        crownTran.localScale = Vector3.one * 0.75f;
+        crownTran.gameObject.SetActive(false);
         // The crown starts inactive; CrownController decides when to show it.
-        rotationCenter.GetComponent<CrownController>().SetCrownGO(cwTran.gameObject);
+        rotationCenter.GetComponent<CrownController>().SetCrownGO(crownTran.gameObject);
     }
 
     private double flyPercent;
@@ -662,11 +662,11 @@ public class PlayerController : MonoBehaviour
             }).OnComplete(() =>
             {
                 animatorManager.Swim();
-                Vector3 pos1 = transform.position;
+                Vector3 pos = transform.position;
                 // Moves only 10% of the way toward 0.6 below the float height, a small sink after
                 // the bounce.
-                pos1.y = Mathf.Lerp(pos1.y, (posY - 0.6f), 0.1f);
-                transform.position = pos1;
+                pos.y = Mathf.Lerp(pos.y, (posY - 0.6f), 0.1f);
+                transform.position = pos;
                 transform.localEulerAngles = Vector3.zero;
             });
         }
@@ -704,9 +704,9 @@ public class PlayerController : MonoBehaviour
                 }).OnComplete(() =>
                 {
                     animatorManager.Swim();
-                    Vector3 pos1 = transform.position;
-                    pos1.y = Mathf.Lerp(pos1.y, -0.1f, 0.1f);
-                    transform.position = pos1;
+                    Vector3 pos = transform.position;
+                    pos.y = Mathf.Lerp(pos.y, -0.1f, 0.1f);
+                    transform.position = pos;
                     transform.localEulerAngles = Vector3.zero;
                     actorTran.localEulerAngles = new Vector3(0, 180, 0);
                 });

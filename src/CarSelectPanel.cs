@@ -40,7 +40,6 @@ public class CarSelectPanel : BasePanel
         Instance = this;
         base.Init();
         uiPool = PoolManager.Pools["UIPool"];
-        PlayerInfoParam playInfo = SingletonBase<PlayerData>.Instance.GetPlayerInfo();
         InitCar();
         SetShowCarInfo(); 
     }
@@ -111,7 +110,7 @@ public class CarSelectPanel : BasePanel
         // 720) ≈ 0.465.
         float pos = Mathf.Abs(arriveX) / (sizeDelta.x - rectWidth);
         float curPos = carScrollRect.horizontalNormalizedPosition;
-        (DOTween.To(() => curPos, x => curPos = x, pos, 0.2f)).OnUpdate(() =>
+        DOTween.To(() => curPos, x => curPos = x, pos, 0.2f).OnUpdate(() =>
            {
                carScrollRect.horizontalNormalizedPosition = curPos;
 

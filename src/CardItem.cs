@@ -40,7 +40,7 @@ public class CardItem : MonoBehaviour, IComparable
         descText.text = string.Format(desc, this.cardValue);
         valueText.text = $"{this.cardValue}%";
 
-        price = (decimal)CardData.Instance.GetPrice(index);
+        price = CardData.Instance.GetPrice(index);
         countText.text = Util.Format(price);
 
         PlayerData.Instance.CardLevelChange -= CardLevelChange;

@@ -54,7 +54,7 @@ public class ExchangeCodeRewardPage : BasePage
                 PlayerData.Instance.Jewel += rewardList[index].rewardCount;
                 break;
             case 3:
-                PlayerData.Instance.Coin +=  (decimal)rewardList[index].rewardCount;
+                PlayerData.Instance.Coin += rewardList[index].rewardCount;
                 break;
         }
         index++;

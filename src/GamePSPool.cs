@@ -39,9 +39,7 @@ public class GamePSPool : MonoBehaviour
     /// <param name="psParam">GamePSParam参数</param>
     public void PlayPS(ref GamePSParam psParam)
     {
-        Transform psTran = null;
-
-        psTran = gamePSPool.Spawn(psParam.psName);
+        Transform psTran = gamePSPool.Spawn(psParam.psName);
 
         if (psTran == null)
         {
@@ -174,8 +172,8 @@ public class GamePSPool : MonoBehaviour
                         //拖尾清除
                         Util.DoForAllChild(PSList[i].psTrans, (Transform obj) =>
                         {
-                            if((obj.GetComponent<TrailRenderer>()) != null)
-                                    (obj.GetComponent<TrailRenderer>()).Clear();
+                            if(obj.GetComponent<TrailRenderer>() != null)
+                                    obj.GetComponent<TrailRenderer>().Clear();
                           
                         });
                     }

@@ -118,10 +118,8 @@ public class GamePanel : BasePanel
         while(curLeftTime > 0)
         {
             AudioManager.Instance.PlaySound(SoundName.Start01);
-            int curTime = curLeftTime;
-            string id = "reborn_" + curTime;
-            Sprite sprite = AtlasManager.Instance.GetSprite(AtlasType.UIAtlas, id);
-            numberImg.sprite = sprite;
+            string id = "reborn_" + curLeftTime;
+            numberImg.sprite = AtlasManager.Instance.GetSprite(AtlasType.UIAtlas, id);
             Sequence s = DOTween.Sequence();
             s.Append(numberImg.transform.DOScale(new Vector3(1.4f, 1.4f, 1.4f), 0.1f));
             s.Append(numberImg.transform.DOScale(Vector3.one, 0.4f));

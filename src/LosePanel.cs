@@ -13,8 +13,7 @@ public class LosePanel : BasePanel
     public void SetData()
     {
         int level = SingletonBase<PlayerData>.Instance.GameLevel;
-        string lvName = string.Format(SingletonBase<LanguageData>.Instance.GetText("Level"), level);
-        lvNameTxt.text = lvName;
+        lvNameTxt.text = string.Format(SingletonBase<LanguageData>.Instance.GetText("Level"), level);
 
         CollectInfoEvent.SendEvent(CollectEventType.FailStage, new string[] { "GameLevel", SingletonBase<PlayerData>.Instance.GameLevel.ToString() });
 

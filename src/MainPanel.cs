@@ -156,15 +156,13 @@ public class MainPanel : BasePanel
         base.Show();
         seatPanel.Show();
         int gameLevel = SingletonBase<PlayerData>.Instance.GameLevel;
-        string levelShow = string.Format(SingletonBase<LanguageData>.Instance.GetText("Level"), gameLevel);
-        gameLevelText.text = levelShow;
-        // The distance mode opens after level 30. isLock being true here means unlocked, which
-        // matches the check in DistanceGameOnClick.
-        bool isLock = SingletonBase<PlayerData>.Instance.GameLevel > 30;
-        distanceBtnLockTrans.gameObject.SetActive(!isLock);
-        distanceBtnUnLockTrans.gameObject.SetActive(isLock);
+        gameLevelText.text = string.Format(SingletonBase<LanguageData>.Instance.GetText("Level"), gameLevel);
+        // The distance mode opens after level 30, which matches the check in DistanceGameOnClick.
+        bool isUnlocked = SingletonBase<PlayerData>.Instance.GameLevel > 30;
+        distanceBtnLockTrans.gameObject.SetActive(!isUnlocked);
+        distanceBtnUnLockTrans.gameObject.SetActive(isUnlocked);
         // The ticket display is shown out of a fixed maximum of 3.
-        ticketCountTxt.text = SingletonBase<PlayerData>.Instance.TicketCount + "/" + 3;
+        ticketCountTxt.text = SingletonBase<PlayerData>.Instance.TicketCount + "/" + PlayerData.MaxTicketCount;
         distanceTxt.text = Util.DistanceFormat(SingletonBase<PlayerData>.Instance.GetPlayerInfo().maxDistance);
         StartCoroutine(IEDeleyShowAutoPanel());
     }
@@ -296,10 +294,10 @@ public class MainPanel : BasePanel
         for (int curLevel = lowerBoundLevel; curLevel <= upperBoundLevel; curLevel++)
         {
             decimal price = GetShopPrice(curLevel);
-            decimal curUseRichRunRatio = SingletonBase<CarHelper>.Instance.GetCarEarn(curLevel);
+            decimal carEarn = SingletonBase<CarHelper>.Instance.GetCarEarn(curLevel);
             // Price per unit of earnings; lower is better, and on a tie the lower level is kept.
             // Zero earnings would throw on the decimal division.
-            decimal curPerformance = price / curUseRichRunRatio;
+            decimal curPerformance = price / carEarn;
             if (curPerformance < performance)
             {
                 performance = curPerformance;

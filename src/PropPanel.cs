@@ -13,7 +13,7 @@ public class PropPanel : BasePage
         uiPool = PoolManager.Pools["UIPool"];
         int dataRow = CardData.Instance.GetDataRow();
         // Each card row is 140 units tall. The container height is sized to fit all rows.
-        itemContainer.sizeDelta = new Vector2(620f, dataRow * 140);
+        itemContainer.sizeDelta = new Vector2(620f, dataRow * itemHeight);
         // Card ids in CardData are 1-based.
         for (int i = 1; i <= dataRow; i++)
         {

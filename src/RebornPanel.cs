@@ -48,11 +48,10 @@ public class RebornPanel : BasePanel
             if (frameIndex %10 == 0){
                 // Ceil turns time left into the digit on screen: 2.3s shows 3 and 0.4s shows 1.
                 // The clamp keeps it within reborn_1 to reborn_3.
-                int frame = (int)Mathf.Ceil(curLeftTime);
-                frame = Mathf.Clamp(frame,1,3);
-                string spriteName = "reborn_" + frame;
-                Sprite inverSprite = AtlasManager.Instance.GetSprite(AtlasType.UIAtlas, spriteName);
-                downTimeTextImg.sprite = inverSprite;
+                int digit = (int)Mathf.Ceil(curLeftTime);
+                digit = Mathf.Clamp(digit,1,3);
+                string spriteName = "reborn_" + digit;
+                downTimeTextImg.sprite = AtlasManager.Instance.GetSprite(AtlasType.UIAtlas, spriteName);
             }    
 
             // If the countdown runs out without an ad, the race ends on the lose panel.

@@ -27,8 +27,7 @@ public class SettingPanel : BasePanel
         
         // Any stored musicVol of 1 or more counts as sound on. The stored value is then normalised
         // to exactly 1 or 0.
-        bool bgmStste = settingDataParam.musicVol >= 1 ? true : false;
-        soundToggle.isOn = bgmStste;
+        soundToggle.isOn = settingDataParam.musicVol >= 1;
         if (soundToggle.isOn)
         {
             settingDataParam.musicVol = 1;

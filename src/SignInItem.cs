@@ -31,8 +31,7 @@ public class SignInItem : MonoBehaviour
         countTxt.text = "x" + SingletonBase<DailySignData>.Instance.GetAwardPropCount(itemId);
 
         string iconName = SingletonBase<DailySignData>.Instance.GetAwardIconName(itemId);
-        Sprite sp = MonoSingletonBase<AtlasManager>.Instance.GetSprite(AtlasType.UIAtlas, iconName);
-        iconImg.sprite = sp;
+        iconImg.sprite = MonoSingletonBase<AtlasManager>.Instance.GetSprite(AtlasType.UIAtlas, iconName);
         iconImg.SetNativeSize();
     }
 
@@ -85,11 +84,11 @@ public class SignInItem : MonoBehaviour
 
         // Only prop id 1 (Coin) and prop id 2 (Jewel) are credited here. The save below runs for
         // every id.
-        if (propId == 1)
+        if (propId == (int)AwardItemType.Coin)
         {
             SingletonBase<PlayerData>.Instance.Coin += propCount;
         }
-        else if (propId == 2)
+        else if (propId == (int)AwardItemType.Jewel)
         {
             SingletonBase<PlayerData>.Instance.Jewel += propCount;
         }

@@ -50,13 +50,12 @@ public class WinPanel : BasePanel
     private void SetData()
     {
         isClick = false;
-        var curLv = SingletonBase<PlayerData>.Instance.GameLevel;
-        winLevel = curLv;
+        winLevel = SingletonBase<PlayerData>.Instance.GameLevel;
 
         jewelCountTxt.text = $"X{rewardCount}";
-        var PlayerLevel = SingletonBase<PlayerData>.Instance.GameLevel + 1;
-        PlayerLevel = Mathf.Clamp(PlayerLevel, 1, MaxLevel);
-        SingletonBase<PlayerData>.Instance.GameLevel = PlayerLevel;
+        var nextLevel = SingletonBase<PlayerData>.Instance.GameLevel + 1;
+        nextLevel = Mathf.Clamp(nextLevel, 1, MaxLevel);
+        SingletonBase<PlayerData>.Instance.GameLevel = nextLevel;
 
         // Ranks 1..childCount are filled, so the rank list needs at least as many entries as there
         // are rows.
@@ -128,7 +127,7 @@ public class WinPanel : BasePanel
         var infoBar = transform.GetComponentInChildren<InfoBar>();
         if (infoBar != null)
         {
-            infoBar.PlayGetJewelAnimation(getBtnTransform.transform.position);
+            infoBar.PlayGetJewelAnimation(getBtnTransform.position);
         }
         
 

@@ -70,14 +70,6 @@ public class CarData : ICSVData<CarData>
         return GetPropertyToInt("bonusCar_level", id);
     }
 
-    /// <summary>
-    /// Reads the same output_gold_second column as GetOutputGoldSecond.
-    /// </summary>
-    public decimal GetOutPutGoldSecond(int id)
-    {
-        return decimal.Parse(GetProperty("output_gold_second", id));
-    }
-
     public int GetMergeExp(int id)
     {
         return GetPropertyToInt("merge_exp", id);

@@ -93,7 +93,7 @@ public class CarHelper : SingletonBase<CarHelper>
     public decimal GetCarEarn(int carId)
     {
         decimal earnPercent = GetEarnCoinPercent();
-        return SingletonBase<CarData>.Instance.GetOutPutGoldSecond(carId) * earnPercent;
+        return SingletonBase<CarData>.Instance.GetOutputGoldSecond(carId) * earnPercent;
     }
 
     public decimal GetEarnCoinPercent()

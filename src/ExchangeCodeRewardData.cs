@@ -19,7 +19,7 @@ public class ExchangeCodeRewardData : ICSVData<ExchangeCodeRewardData>
         {
             ExchangeCodeRewardItem info = new ExchangeCodeRewardItem();
             // The item's node field holds the Note column.
-            info.node = GetNote(id);
+            info.note = GetNote(id);
             info.rewardId = GetRewardId(id);
             info.rewardCount = GetRewardCount(id);
             info.iconSprite = GetIconSprite(id);
@@ -46,7 +46,7 @@ public class ExchangeCodeRewardData : ICSVData<ExchangeCodeRewardData>
 }
 public class ExchangeCodeRewardItem
 {
-    public string node;
+    public string note;
     public int rewardId;
     public int rewardCount;
     public string iconSprite;

@@ -36,7 +36,7 @@ public class ExchangeCodeRewardPage : BasePage
         }
         icon.sprite = AtlasManager.Instance.GetSprite(AtlasType.UIAtlas, rewardList[index].iconSprite);
         icon.SetNativeSize();
-        descText.text = rewardList[index].node;
+        descText.text = rewardList[index].note;
     }
 
     public void GetOnClick()

@@ -14,7 +14,7 @@ public class GameController : MonoBehaviour
 
     public bool CanRevive;
 
-    public int ReveiveCount;//每一局内复活的次数
+    public int ReviveCount;//每一局内复活的次数
 
     public bool isStart = false;
 
@@ -262,9 +262,9 @@ public class GameController : MonoBehaviour
             PlayerController.Instance.ReviveAttachToRoad();
             AIManager.Instance.ReSetAI();
             gameState = GameState.GAME;
-            // ReveiveCount goes down on every successful revive; CanRevive allows only one revive
+            // ReviveCount goes down on every successful revive; CanRevive allows only one revive
             // per StartGame.
-            ReveiveCount--;
+            ReviveCount--;
             CanRevive = false;
            
         }

@@ -33,7 +33,7 @@ public class GuidePanel : BasePanel
     {
         // No guide is shown once finished, past step 3, during a race, or while the win panel is
         // up.
-        if (PlayerData.Instance.IsFinshGuide || PlayerData.Instance.GuideStep > 3 || GameController.Instance.isStart || WinPanel.Instance.gameObject.activeSelf)
+        if (PlayerData.Instance.IsFinishGuide || PlayerData.Instance.GuideStep > 3 || GameController.Instance.isStart || WinPanel.Instance.gameObject.activeSelf)
         {
             return false;
         }
@@ -159,12 +159,12 @@ public class GuidePanel : BasePanel
     {
         EventManager.Remove("CombieNewCar", AfterUpgradeCar);
         //防止10秒出现多次引导
-        if (PlayerData.Instance.IsFinshGuide)
+        if (PlayerData.Instance.IsFinishGuide)
         {
             return;
         }
         UIManager.Instance.HideGuidePanel();
-        PlayerData.Instance.IsFinshGuide = true;
+        PlayerData.Instance.IsFinishGuide = true;
         PlayerData.Instance.GuideStep = 4;
 
         CollectInfoEvent.SendEvent(CollectEventType.Guide, "GuideStep", "FirstTimeMergeCar");

@@ -17,7 +17,7 @@ public class LosePanel : BasePanel
 
         CollectInfoEvent.SendEvent(CollectEventType.FailStage, new string[] { "GameLevel", SingletonBase<PlayerData>.Instance.GameLevel.ToString() });
 
-        if (!SingletonBase<PlayerData>.Instance.IsFinshGuide)
+        if (!SingletonBase<PlayerData>.Instance.IsFinishGuide)
         {
             CollectInfoEvent.SendEvent(CollectEventType.Guide, new string[] { "GuideStep", "FinishGuideStage"});
         }

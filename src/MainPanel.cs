@@ -84,7 +84,7 @@ public class MainPanel : BasePanel
     {
         // On rejection the field reverts to the last accepted name, and the stored name is left
         // unchanged.
-        if (SingletonBase<SensitiveWordData>.Instance.isVaild(curName))
+        if (SingletonBase<SensitiveWordData>.Instance.isValid(curName))
         {
             SingletonBase<PlayerData>.Instance.UserName = curName;
         }
@@ -164,10 +164,10 @@ public class MainPanel : BasePanel
         // The ticket display is shown out of a fixed maximum of 3.
         ticketCountTxt.text = SingletonBase<PlayerData>.Instance.TicketCount + "/" + PlayerData.MaxTicketCount;
         distanceTxt.text = Util.DistanceFormat(SingletonBase<PlayerData>.Instance.GetPlayerInfo().maxDistance);
-        StartCoroutine(IEDeleyShowAutoPanel());
+        StartCoroutine(IEDelayShowAutoPanel());
     }
 
-    IEnumerator IEDeleyShowAutoPanel()
+    IEnumerator IEDelayShowAutoPanel()
     {
         // Waiting one frame lets this panel finish showing before auto panels and hints stack on
         // top of it.

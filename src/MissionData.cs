@@ -34,7 +34,7 @@ public class MissionData : ICSVData<MissionData>
     /// <summary>
     /// Reads the task_logic column.
     /// </summary>
-    public int Get_task_logice(int Id)
+    public int Get_task_logic(int Id)
     {
         return int.Parse(GetProperty("task_logic", Id));
     }

@@ -427,7 +427,7 @@ public class PlayerController : MonoBehaviour
         planeTran.localScale = Vector3.one;
         planeAnimator.Open();
     }
-    private void RecordFlyPositon()
+    private void RecordFlyPosition()
     {
         // Saves the lead follower's percent as the revive point for ReviveAttachToRoad.
         GameController.Instance.Progress = GameController.Instance.followers[0].result.percent;
@@ -439,7 +439,7 @@ public class PlayerController : MonoBehaviour
         GameController.Instance.Vibrate(100);
         OpenPlaner();
         CameraController.Instance.RunToFly();
-        RecordFlyPositon();
+        RecordFlyPosition();
         SpeedAdd.SetActive(false);
         animatorManager.Fly();
         controlMode = ControlMode.Fly;
@@ -725,7 +725,7 @@ public class PlayerController : MonoBehaviour
             }
             else
             {
-                GameController.Instance.ReveiveCount = 1;
+                GameController.Instance.ReviveCount = 1;
                 controlMode = ControlMode.None;
                 rigidbody.velocity = Vector3.zero;
                 GameController.Instance.SetGameOver();

@@ -458,7 +458,7 @@ public class PlayerData : IJsonData<PlayerData>
     /// <summary>
     /// 是否新手完成
     /// </summary>
-    public bool IsFinshGuide
+    public bool IsFinishGuide
     {
         get
         {

@@ -19,7 +19,7 @@ public class SeatPanel : EventTrigger
     /// <summary>
     /// Hit radius in panel-local units. It is used both for the trash spot and for every seat.
     /// </summary>
-    float radiu = 90;
+    float radius = 90;
 
     int sIndex;
     int eIndex;
@@ -104,7 +104,7 @@ public class SeatPanel : EventTrigger
 
     int GetPositionIndex(Vector2 localPoint)
     {
-        if(Vector2.Distance(localPoint, trashPosition) < radiu)
+        if(Vector2.Distance(localPoint, trashPosition) < radius)
         {
             // int.MinValue means trash. It is checked before the seats, so trash wins where the
             // areas overlap.
@@ -115,7 +115,7 @@ public class SeatPanel : EventTrigger
         {
             // Seat hit centres sit 10 units above the seat position. The first seat in range wins,
             // and -1 means no seat.
-            if (Vector2.Distance(localPoint, positionList[i] + new Vector2(0, 10)) < radiu)
+            if (Vector2.Distance(localPoint, positionList[i] + new Vector2(0, 10)) < radius)
             {
                 return i;
             }

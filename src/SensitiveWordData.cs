@@ -9,7 +9,7 @@ public class SensitiveWordData : ICSVData<SensitiveWordData>
     /// Checks for an exact, case-sensitive match against whole Name rows. An empty table accepts
     /// every name.
     /// </summary>
-    public bool isVaild(string curName)
+    public bool isValid(string curName)
     {
         var rowCount = GetDataRow();
         for (int i = 1; i <= rowCount; i++)

@@ -64,7 +64,7 @@ public class WinPanel : BasePanel
             itemContainer.GetChild(i).GetComponent<RankItem>().Init(i + 1);
         }
         CollectInfoEvent.SendEvent(CollectEventType.PassStage, "GameLevel", winLevel.ToString());
-        if (!SingletonBase<PlayerData>.Instance.IsFinshGuide)
+        if (!SingletonBase<PlayerData>.Instance.IsFinishGuide)
         {
             CollectInfoEvent.SendEvent(CollectEventType.Guide, "GuideStep", "FinishGuideStage");
         }

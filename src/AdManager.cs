@@ -13,7 +13,7 @@ public class AdManager : MonoSingletonBase<AdManager>
     /// <summary>
     /// 播放激励视频，callback(true) 表示看完可以发奖励。
     /// </summary>
-    public void PlayerAD(AdType adType, Action<bool> callback)
+    public void PlayAD(AdType adType, Action<bool> callback)
     {
         Ads.RewardedVideo.Show(adType.ToString(), callback);
     }

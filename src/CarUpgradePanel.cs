@@ -46,7 +46,7 @@ public class CarUpgradePanel : BasePanel
  
     public void VideoOnClick()
     {
-        AdManager.Instance.PlayerAD(AdType.CarUpgrade, VideoCallback);
+        AdManager.Instance.PlayAD(AdType.CarUpgrade, VideoCallback);
         AudioManager.Instance.PlaySound(SoundName.umenucl01);
     }
 

@@ -135,7 +135,7 @@ public class ChallengeEndPanel : BasePanel
         }
         isClick = true;
         AudioManager.Instance.PlaySound(SoundName.umenucl01);
-        AdManager.Instance.PlayerAD(AdType.ChallengeGameEnd, VideoCallBack);
+        AdManager.Instance.PlayAD(AdType.ChallengeGameEnd, VideoCallBack);
     }
 
     void VideoCallBack(bool result)

@@ -55,7 +55,7 @@ public class EarnCoinSpeedPanel : BasePanel
 
     public void VideoOnClick()
     {
-        AdManager.Instance.PlayerAD(AdType.EarnCoinSpeed, VideoCallBack);
+        AdManager.Instance.PlayAD(AdType.EarnCoinSpeed, VideoCallBack);
         AudioManager.Instance.PlaySound(SoundName.umenucl01);
     }
 

@@ -77,7 +77,7 @@ public class FlyBoxPanel : BasePanel
 
     public void VideoOnClick()
     {
-        AdManager.Instance.PlayerAD(AdType.FlyBox, VideoCallback);
+        AdManager.Instance.PlayAD(AdType.FlyBox, VideoCallback);
         AudioManager.Instance.PlaySound(SoundName.umenucl01);
     }
 

@@ -65,7 +65,7 @@ public class FreeCarLevelUpPanel : BasePanel
     public void VideoOnClick()
     {
         AudioManager.Instance.PlaySound(SoundName.umenucl01);
-        AdManager.Instance.PlayerAD(AdType.FreeCarLevelUp, VideoCallBack);
+        AdManager.Instance.PlayAD(AdType.FreeCarLevelUp, VideoCallBack);
     }
 
     void VideoCallBack(bool result)

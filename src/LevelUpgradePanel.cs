@@ -137,7 +137,7 @@ public class LevelUpgradePanel : BasePanel
     }
     public void VideoOnClick()
     {
-        MonoSingletonBase<AdManager>.Instance.PlayerAD(AdType.LevelUpgrade, VideoCallback);
+        MonoSingletonBase<AdManager>.Instance.PlayAD(AdType.LevelUpgrade, VideoCallback);
         AudioManager.Instance.PlaySound(SoundName.umenucl01);
     }
 

@@ -192,7 +192,7 @@ public class LotteryPanel:BasePanel
         }
         else
         {
-            MonoSingletonBase<AdManager>.Instance.PlayerAD(AdType.Lottery, VideoCallBack);
+            MonoSingletonBase<AdManager>.Instance.PlayAD(AdType.Lottery, VideoCallBack);
         }
     }
 

@@ -89,7 +89,7 @@ public class OfflinePanel : BasePanel
     /// </summary>
     public void VideoOnClick()
     {
-        AdManager.Instance.PlayerAD(AdType.Offline,VideoCallBack);
+        AdManager.Instance.PlayAD(AdType.Offline,VideoCallBack);
         AudioManager.Instance.PlaySound(SoundName.umenucl01);
     }
 

@@ -79,7 +79,7 @@ public class RebornPanel : BasePanel
         AudioManager.Instance.PlaySound(SoundName.umenucl01);
         // Pauses the countdown while the ad plays, so time cannot run out mid-ad.
         isUpdateDownTime = false;
-        AdManager.Instance.PlayerAD(AdType.Reborn, VideoCallBack);
+        AdManager.Instance.PlayAD(AdType.Reborn, VideoCallBack);
 
     }
 

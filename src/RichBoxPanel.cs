@@ -33,7 +33,7 @@ public class RichBoxPanel : BasePanel
 
     public void VideoOnClick()
     {
-        AdManager.Instance.PlayerAD(AdType.RichBox, VideoCallback);
+        AdManager.Instance.PlayAD(AdType.RichBox, VideoCallback);
         AudioManager.Instance.PlaySound(SoundName.umenucl01);
     }
 

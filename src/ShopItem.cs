@@ -227,7 +227,7 @@ public class ShopItem : MonoBehaviour
             TipsPanel.Instance.ShowTips(LanguageData.Instance.GetText("GarageFull"));
             return;
         }
-        AdManager.Instance.PlayerAD(AdType.ShopGetCar, VideoCallBack);
+        AdManager.Instance.PlayAD(AdType.ShopGetCar, VideoCallBack);
         // The cooldown timestamp is set when the ad is requested, before its result is known.
         PlayerData.Instance.VideoFreeCarGetTS = TimeTool.DateTimeToTimestamp(DateTime.Now);
         VideoTimeChange();

@@ -145,7 +145,7 @@ public class SignInPanel : BasePanel
     public void AdGetClick()
     {
         AudioManager.Instance.PlaySound(SoundName.umenucl01);
-        MonoSingletonBase<AdManager>.Instance.PlayerAD(AdType.SignIn, VideoCallBack);
+        MonoSingletonBase<AdManager>.Instance.PlayAD(AdType.SignIn, VideoCallBack);
     }
 
     /// <summary>

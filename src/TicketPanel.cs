@@ -78,7 +78,7 @@ public class TicketPanel : BasePanel
     public void AdOnClick()
     {
         AudioManager.Instance.PlaySound(SoundName.umenucl01);
-        MonoSingletonBase<AdManager>.Instance.PlayerAD(AdType.GetTicket, VideoCallBack);
+        MonoSingletonBase<AdManager>.Instance.PlayAD(AdType.GetTicket, VideoCallBack);
     }
 
     void VideoCallBack(bool result)

@@ -100,7 +100,7 @@ public class WinPanel : BasePanel
             isClick = true;
         }
         AudioManager.Instance.PlaySound(SoundName.umenucl01);
-        MonoSingletonBase<AdManager>.Instance.PlayerAD(AdType.WinLevelGame, VideoCallBack);
+        MonoSingletonBase<AdManager>.Instance.PlayAD(AdType.WinLevelGame, VideoCallBack);
     }
 
     /// <summary>
